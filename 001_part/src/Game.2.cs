@@ -132,7 +132,7 @@ public partial class Game : MonoBehaviour {
   public virtual void CrewShowMotto() {
     CrewMottoSubmitBox.text = string.Empty;
     CrewMottoMenu.SetActive(true);
-    Menu.KeyboardEntry(CrewMottoSubmitBox, 40, Menu.KeyboardName);
+    StartCoroutine_Auto(Menu.KeyboardEntry(CrewMottoSubmitBox, 40, Menu.KeyboardName));
   }
 
   public virtual void CrewMottoSubmit() {
@@ -209,7 +209,26 @@ public partial class Game : MonoBehaviour {
   }
 
   public virtual IEnumerator TickStaminaTimer() {
-    yield break;
+    while (true) {
+      int now = NowSeconds();
+      float stamina = RefillStamina(now);
+      Rect inset = OnlineStaminaFill.pixelInset;
+      inset.width = OnlineStaminaBox.pixelInset.width * stamina;
+      OnlineStaminaFill.pixelInset = inset;
+      // Without enough stamina for a match, the buy button takes the place of the play button.
+      bool enough = stamina + 0.001f >= Menus.Tune("TuneStaminaUseAmount");
+      OnlinePlay.SetActive(enough);
+      OnlineBuy.SetActive(!enough);
+      OnlineBuyValue.text = Menus.Tune("TuneOnlineBuyCost").ToString();
+      OnlineBuyValueShadow.text = OnlineBuyValue.text;
+      if (stamina >= 1f) {
+        OnlineStaminaTimer.text = Loc.L("FULL");
+      } else {
+        int left = Math.Max(0, Saver.GetInt("StaminaTime") + (int)Menus.Tune("TuneStaminaTimer") - now);
+        OnlineStaminaTimer.text = (left / 60).ToString("00") + ":" + (left % 60).ToString("00");
+      }
+      yield return null;
+    }
   }
 
   public virtual DateTime NowTime() {

@@ -432,7 +432,7 @@ public partial class Game : MonoBehaviour
 			{
 				if (CreateCrewMottoButton.color.a == 0.5f)
 				{
-					Menu.KeyboardEntry(CreateCrewMotto, 40, Menu.KeyboardName);
+					StartCoroutine_Auto(Menu.KeyboardEntry(CreateCrewMotto, 40, Menu.KeyboardName));
 				}
 			}
 			else if (Name == "CrewCreatePrivacy")
@@ -953,6 +953,7 @@ public partial class Game : MonoBehaviour
 		}
 	}
 
+	IEnumerator SpawnBallOpp() { return new n(this).GetEnumerator(); }
 	[Serializable]
 	internal sealed class n : Boo.Lang.GenericGenerator<WaitForSeconds>
 	{
@@ -1132,6 +1133,7 @@ public partial class Game : MonoBehaviour
 		}
 	}
 
+	IEnumerator ReceiveKickOpp(string message) { return new s(message, this).GetEnumerator(); }
 	[Serializable]
 	internal sealed partial class s : Boo.Lang.GenericGenerator<WaitForSeconds>
 	{

@@ -86,6 +86,7 @@ public partial class Game : MonoBehaviour
 		}
 	}
 
+	IEnumerator ManageBoosts() { return new u(this).GetEnumerator(); }
 	[System.Serializable]
 	internal sealed class u : GenericGenerator<object>
 	{
@@ -207,6 +208,7 @@ public partial class Game : MonoBehaviour
 		}
 	}
 
+	IEnumerator UseBoost(bool WasYou, int SelectedBoost) { return new ad(WasYou, SelectedBoost, this).GetEnumerator(); }
 	[System.Serializable]
 	internal sealed class ad : GenericGenerator<object>
 	{
@@ -414,6 +416,7 @@ public partial class Game : MonoBehaviour
 		}
 	}
 
+	IEnumerator DetectResult() { return new af(this).GetEnumerator(); }
 	[System.Serializable]
 	internal sealed class af : GenericGenerator<WaitForSeconds>
 	{
@@ -548,6 +551,7 @@ public partial class Game : MonoBehaviour
 		}
 	}
 
+	IEnumerator DetectResultOpp() { return new ah(this).GetEnumerator(); }
 	[System.Serializable]
 	internal sealed class ah : GenericGenerator<WaitForSeconds>
 	{
@@ -643,6 +647,7 @@ public partial class Game : MonoBehaviour
 		}
 	}
 
+	IEnumerator Tick() { return new an(this).GetEnumerator(); }
 	[System.Serializable]
 	internal sealed class an : GenericGenerator<WaitForSeconds>
 	{
@@ -694,117 +699,6 @@ public partial class Game : MonoBehaviour
 					Saver.Save();
 				}
 				return Yield(2, new WaitForSeconds(1f));
-			}
-		}
-	}
-
-	[System.Serializable]
-	internal sealed partial class au : GenericGenerator<Coroutine>
-	{
-		internal int mode;
-		internal Game self;
-
-		public au(int Mode, Game self_)
-		{
-			mode = Mode;
-			self = self_;
-		}
-
-		public override IEnumerator<Coroutine> GetEnumerator()
-		{
-			return new av(mode, self);
-		}
-
-		[System.Serializable]
-		internal sealed partial class av : GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator
-		{
-			internal int counter1;
-			internal int counter2;
-			internal bool flag1;
-			internal bool flag2;
-			internal bool flag3;
-			internal bool flag4;
-			internal bool flag5;
-			internal bool flag6;
-			internal int colourIndex;
-			internal Vector3 position;
-			internal float delay;
-			internal Vector2 velocity1;
-			internal float distance1;
-			internal Vector2 velocity2;
-			internal float distance2;
-			internal float factor;
-			internal float curve;
-			internal float heightAdjust;
-			internal Vector2 vector1;
-			internal Vector2 vector2;
-			internal float spin;
-			internal GUITexture[] textures;
-			internal Vector2 resolution;
-			internal float width;
-			internal float aspect;
-			internal Rect rect;
-			internal int loopIndex1;
-			internal Vector3 loopOffset1;
-			internal int loopIndex2;
-			internal Vector3 loopOffset2;
-			internal int loopIndex3;
-			internal Vector3 loopOffset3;
-			internal int loopIndex4;
-			internal Vector3 loopOffset4;
-			internal float insetSize1;
-			internal Rect inset1;
-			internal float insetSize2;
-			internal Rect inset2;
-			internal int colourIndex1;
-			internal Color colour1;
-			internal float insetSize3;
-			internal Rect inset3;
-			internal float insetSize4;
-			internal Rect inset4;
-			internal float insetSize5;
-			internal Rect inset5;
-			internal float insetSize6;
-			internal Rect inset6;
-			internal float insetSize7;
-			internal Rect inset7;
-			internal float insetSize8;
-			internal Rect inset8;
-			internal int colourIndex2;
-			internal Color colour2;
-			internal int colourIndex3;
-			internal Color colour3;
-			internal float insetSize9;
-			internal Rect inset9;
-			internal float insetSize10;
-			internal Rect inset10;
-			internal float insetSize11;
-			internal Rect inset11;
-			internal float insetSize12;
-			internal Rect inset12;
-			internal float insetSize13;
-			internal Rect inset13;
-			internal float insetSize14;
-			internal Rect inset14;
-			internal float alpha1;
-			internal Color colour4;
-			internal float insetSize15;
-			internal Rect inset15;
-			internal float insetSize16;
-			internal Rect inset16;
-			internal float insetSize17;
-			internal Rect inset17;
-			internal float insetSize18;
-			internal Rect inset18;
-			internal float alpha2;
-			internal Color colour5;
-			internal int mode;
-			internal Game self;
-
-			public av(int Mode, Game self_)
-			{
-				mode = Mode;
-				self = self_;
 			}
 		}
 	}

@@ -292,7 +292,7 @@ public partial class Game : MonoBehaviour
 				
 				// 20 spot slots, with slot 0 fixed at (0, 18). A slot is empty while it equals
 				// Vector2.zero, so the loop ends when the last slot fills or
-				// ChooseSpotsTapAnimation's timer drops below zero. A spot landing exactly on the
+				// ChooseSpotsCountdown's timer drops below zero. A spot landing exactly on the
 				// origin would be counted as empty.
 				WorldPositions = new Vector2[20];
 				CameraTop.enabled = true;
@@ -335,6 +335,7 @@ public partial class Game : MonoBehaviour
 				SpotDots [0].pixelInset = FirstInset;
 			
 				StartCoroutine ("BounceSpotArrow");
+				StartCoroutine ("ChooseSpotsCountdown");
 				
 				bool Hyperventilate = false;
 				// A 6% chance, only for players who have seen this before, of a sim rival that
@@ -630,6 +631,7 @@ public partial class Game : MonoBehaviour
 				
 					yield return null;
 				}
+				StopCoroutine ("ChooseSpotsCountdown");
 				
 				ScoreSpotArrow.gameObject.SetActive (false);
 				

@@ -23,7 +23,7 @@ public partial class Game : MonoBehaviour {
         }
     }
 
-    IEnumerator TrainingRewardTutorial () {
+    IEnumerator MenuTutorial () {
         Menu.Popup ( "Training Complete", "Here is some free gold to get you started. Visit the shop now to claim your prize." );
         while ( PopupMenu.activeInHierarchy ) yield return null;
 
@@ -53,7 +53,7 @@ public partial class Game : MonoBehaviour {
         Menu.Popup ( Loc.L ( "PR_Claimed" ), Loc.L ( "PR_ComeBack" ) );
     }
 
-    IEnumerator TutorialMatch () {
+    IEnumerator Tutorial () {
         PreventKick = false;
         ActionTut = false;
         BoostsStartingY = Boosts [0].pixelInset.y;
@@ -193,7 +193,7 @@ public partial class Game : MonoBehaviour {
         TapTutorialHandDemo = false;
     }
 
-    IEnumerator MatchTimer ( float Duration ) {
+    IEnumerator RunTimer ( float Duration ) {
         if ( Menus.IsSim ) StartCoroutine ("SimMatch");
         LastFire = Time.time;
         float TimeStarted = Time.time;

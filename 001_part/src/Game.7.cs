@@ -308,7 +308,7 @@ public partial class Game : MonoBehaviour
 		StartCoroutine(Game.Menu.LoadGame(Mode));
 	}
 
-	IEnumerator Crew()
+	IEnumerator CheckCrew()
 	{
 
 		// The server is queried at most once every 60 seconds. Between queries, the menu is chosen
@@ -370,7 +370,7 @@ public partial class Game : MonoBehaviour
 		}
 	}
 
-	IEnumerator LoadingMatch()
+	IEnumerator FakeFindMatch()
 	{
 		float MyNumber = 0;
 		float NewSpeed = Random.Range(0.0f,100.0f);
@@ -410,7 +410,7 @@ public partial class Game : MonoBehaviour
 		print("DONEHERE");
 	}
 
-	IEnumerator ReceiveOpponentData()
+	IEnumerator SimMatch()
 	{
 		// Plays are separated by ",,". Each play is "delay,action", or "delay,Boost,value" for a
 		// boost. The delay is the wait in seconds before the play is applied.
@@ -425,7 +425,7 @@ public partial class Game : MonoBehaviour
 			}
 			else
 			{
-				ReceiveKickOpp(oppPlay[1].ToString());
+				StartCoroutine(ReceiveKickOpp(oppPlay[1].ToString()));
 			}
 		}
 		// After the first pass, plays from index 1 onward repeat until the coroutine is stopped.
@@ -442,7 +442,7 @@ public partial class Game : MonoBehaviour
 				}
 				else
 				{
-					ReceiveKickOpp(oppPlayR[1].ToString());
+					StartCoroutine(ReceiveKickOpp(oppPlayR[1].ToString()));
 				}
 			}
 			yield return null;

@@ -6,6 +6,7 @@ using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 
 public partial class Game : MonoBehaviour {
+	IEnumerator CrewUnfilled() { return new ch(this).GetEnumerator(); }
 	internal sealed partial class ch : Boo.Lang.GenericGenerator<WWW> {
 		internal sealed partial class ci : Boo.Lang.GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator {
 			public override bool MoveNext() {
@@ -38,6 +39,25 @@ public partial class Game : MonoBehaviour {
 				}
 				return false;
 			}
+		}
+	}
+	IEnumerator SearchCrew() { return new cj(this).GetEnumerator(); }
+	[System.Serializable]
+	internal sealed partial class ch : Boo.Lang.GenericGenerator<WWW> {
+		internal Game game;
+		public ch(Game self_) => game = self_;
+		public override IEnumerator<WWW> GetEnumerator() => new ci(game);
+		[System.Serializable]
+		internal sealed partial class ci : Boo.Lang.GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator {
+			internal WWW xh;
+			internal float xi;
+			internal Color xj;
+			internal float xk;
+			internal Color xl;
+			internal float xm;
+			internal Color xn;
+			internal Game xo;
+			public ci(Game self_) => xo = self_;
 		}
 	}
 	[System.Serializable]
@@ -96,6 +116,7 @@ public partial class Game : MonoBehaviour {
 			}
 		}
 	}
+	IEnumerator JoinCrew(int Index) { return new cl(Index, this).GetEnumerator(); }
 	[System.Serializable]
 	internal sealed class cl : Boo.Lang.GenericGenerator<WWW> {
 		internal int index;
@@ -155,6 +176,7 @@ public partial class Game : MonoBehaviour {
 			}
 		}
 	}
+	IEnumerator CrewCreate() { return new cn(this).GetEnumerator(); }
 	[System.Serializable]
 	internal sealed class cn : Boo.Lang.GenericGenerator<WWW> {
 		internal Game game;
@@ -197,6 +219,7 @@ public partial class Game : MonoBehaviour {
 			}
 		}
 	}
+	IEnumerator CrewLeave() { return new cp(this).GetEnumerator(); }
 	[System.Serializable]
 	internal sealed class cp : Boo.Lang.GenericGenerator<WWW> {
 		internal Game game;
@@ -238,6 +261,7 @@ public partial class Game : MonoBehaviour {
 			}
 		}
 	}
+	IEnumerator CrewKick(int Index) { return new cr(Index, this).GetEnumerator(); }
 	[System.Serializable]
 	internal sealed class cr : Boo.Lang.GenericGenerator<WWW> {
 		internal int index;
@@ -282,6 +306,7 @@ public partial class Game : MonoBehaviour {
 			}
 		}
 	}
+	IEnumerator ShowOnline(int List) { return new ct(List, this).GetEnumerator(); }
 	[System.Serializable]
 	internal sealed class ct : Boo.Lang.GenericGenerator<WWW> {
 		internal int board;

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's save: typed reads and writes of named values over PlayerPrefs. Booleans are kept as 0/1.
+/// </summary>
+public static class Saver {
+	public static string Get(string Key) {
+		return PlayerPrefs.GetString(Key, string.Empty);
+	}
+
+	public static int GetInt(string Key) {
+		return PlayerPrefs.GetInt(Key, 0);
+	}
+
+	public static bool GetBoolean(string Key) {
+		return PlayerPrefs.GetInt(Key, 0) != 0;
+	}
+
+	public static void Set(string Key, string Value) {
+		PlayerPrefs.SetString(Key, Value);
+	}
+
+	public static void Set(string Key, int Value) {
+		PlayerPrefs.SetInt(Key, Value);
+	}
+
+	public static void Set(string Key, bool Value) {
+		PlayerPrefs.SetInt(Key, Value ? 1 : 0);
+	}
+
+	public static void Set(string Key, float Value) {
+		PlayerPrefs.SetFloat(Key, Value);
+	}
+
+	public static void Save() {
+		PlayerPrefs.Save();
+	}
+}

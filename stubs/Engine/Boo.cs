@@ -1,0 +1,45 @@
+// Stand-in for the Boo and UnityScript runtime helpers that compiled UnityScript coroutines call; not the real runtime.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Boo.Lang
+{
+	[Serializable]
+	public abstract class GenericGenerator<T> : IEnumerable<T>
+	{
+		public abstract IEnumerator<T> GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	[Serializable]
+	public abstract class GenericGeneratorEnumerator<T> : IEnumerator<T>
+	{
+		protected int _state;
+		protected T _current;
+		public T Current => _current;
+		object IEnumerator.Current => _current;
+		public abstract bool MoveNext();
+		public void Reset() => throw new NotSupportedException();
+		public void Dispose() { }
+		protected bool Yield(int state, T value) { _state = state; _current = value; return true; }
+		protected bool YieldDefault(int state) { _state = state; _current = default; return true; }
+	}
+}
+
+namespace Boo.Lang.Runtime
+{
+	public static class RuntimeServices
+	{
+		public static string op_Addition(string lhs, string rhs) => lhs + rhs;
+		public static string op_Addition(string lhs, object rhs) => lhs + rhs;
+	}
+}
+
+namespace UnityScript.Lang
+{
+	public static class Extensions
+	{
+		public static int get_length(Array a) => a.Length;
+	}
+}
