@@ -13,19 +13,30 @@ public static class Program
 		while ((line = Console.ReadLine()) != null)
 		{
 			string[] w = line.Trim().Split(' ', 2);
-			string arg = w.Length > 1 ? w[1].Trim() : "";
-			switch (w[0])
+			if (w[0] == "quit") return;
+			try
 			{
-				case "": break;
-				case "quit": return;
-				case "tap": Tap(arg); break;
-				case "touch": { var n = Numbers(arg); Press(new Vector2(n[0], n[1])); break; }
-				case "swipe": { var n = Numbers(arg); Swipe(new Vector2(n[0], n[1]), new Vector2(n[2], n[3])); break; }
-				case "type": Type(arg); break;
-				case "wait": Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 60)); break;
-				case "screen": Screen(); break;
-				default: Engine.Output("unknown command " + line); break;
+				Run(w[0], w.Length > 1 ? w[1].Trim() : "", line);
 			}
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+			{
+				Engine.Output("bad command " + line);
+			}
+		}
+	}
+
+	static void Run(string command, string arg, string line)
+	{
+		switch (command)
+		{
+			case "": break;
+			case "tap": Tap(arg); break;
+			case "touch": { var n = Numbers(arg); Press(new Vector2(n[0], n[1])); break; }
+			case "swipe": { var n = Numbers(arg); Swipe(new Vector2(n[0], n[1]), new Vector2(n[2], n[3])); break; }
+			case "type": Type(arg); break;
+			case "wait": Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 60)); break;
+			case "screen": Screen(); break;
+			default: Engine.Output("unknown command " + line); break;
 		}
 	}
 

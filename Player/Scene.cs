@@ -7,17 +7,25 @@ public static class Scene
 	public static readonly Dictionary<string, GameObject> Objects = new();
 	public static GameObject Main;
 
-	// Array fields: the length the code indexes.
+	// Array fields: the length the code indexes (and how many numbered CrewJoinBox buttons there are).
 	static readonly Dictionary<string, int> Lengths = new()
 	{
 		["Boosts"] = 2, ["BoostsXs"] = 2, ["BoostsUsed"] = 2, ["BoostListNames"] = 2, ["BoostListValues"] = 2,
 		["EquipmentButtons"] = 11, ["EquipmentChecks"] = 11, ["EquipmentUnlockBadges"] = 11,
-		["EquipmentHeaders"] = 5, ["EquipmentHeaderTexts"] = 5, ["EquipmentStatValues"] = 4, ["EquipmentFills"] = 4,
+		["EquipmentHeaders"] = 5, ["EquipmentHeaderTexts"] = 5, ["EquipmentStatValues"] = 2, ["EquipmentFills"] = 2,
 		["OnlineRanks"] = 10, ["OnlineNames"] = 10, ["OnlineScores"] = 10, ["OnlineScoresShadow"] = 10, ["OnlneCountries"] = 10,
 		["OnlinePastNames"] = 3, ["OnlinePastScores"] = 3, ["OnlinePastCountries"] = 3,
 		["SeasonRStandingsDivisions"] = 4, ["SeasonRStandingsTeams"] = 4, ["SeasonRStandingsRecords"] = 4,
 		["SpotDots"] = 20, ["StorePrizeIcons"] = 7, ["BallColorTextures"] = 10, ["KickSounds"] = 1, ["FireworksSounds"] = 1,
+		["Countries"] = 39, ["CrewChooseIconButtons"] = 39, ["CrewKickButtons"] = 20, ["CrewKickButtonTexts"] = 20,
+		["MyCrewMembersNames"] = 20, ["MyCrewMembersTrophies"] = 20, ["MyCrewMembersSkulls"] = 20,
+		["NotInCrewCategoryTabs"] = 2, ["NotInCrewCategoryTabTexts"] = 2, ["JoinCrewRows"] = 10, ["JoinCrewTops"] = 10,
+		["JoinCrewNames"] = 10, ["JoinCrewIcons"] = 10, ["JoinCrewMembers"] = 10, ["JoinCrewTrophies"] = 10,
+		["JoinCrewShadowTrophies"] = 10, ["JoinCrewSkulls"] = 10, ["JoinCrewShadowSkulls"] = 10, ["CrewJoinBox"] = 10,
 	};
+
+	// Array elements named otherwise than field + index: the buttons the players know by these names.
+	static readonly Dictionary<string, string> ElementNames = new() { ["EquipmentButtons"] = "EquipmentButton" };
 
 	// Objects the code only finds by name.
 	const string MenuNames = "Countdown Equipment More Pause Score SeasonP SeasonR Store Ticker Loading Main Play Settings Leaderboards";
@@ -38,7 +46,8 @@ public static class Scene
 	static readonly Dictionary<string, string> Parents = new()
 	{
 		["PlayoffsPlay"] = "SeasonPMenu", ["FriendBonusValue"] = "MainMenu", ["OnlneCountries"] = "OnlineMenu",
-		["NameFont"] = "ScoreMenu", ["EquipmentUnlockBadges"] = "EquipmentMenu",
+		["NameFont"] = "ScoreMenu", ["EquipmentUnlockBadges"] = "EquipmentMenu", ["JoinCrew"] = "CrewJoinMenu",
+		["CrewSearch"] = "CrewJoinMenu", ["CreateCrew"] = "CrewCreateMenu", ["NotInCrewCategory"] = "CrewOutMenu",
 	};
 
 	static readonly Dictionary<string, Type[]> Parts = new()
@@ -50,6 +59,7 @@ public static class Scene
 		["ShadowOpp"] = new[] { typeof(MeshRenderer) }, ["ShadowOpp2"] = new[] { typeof(MeshRenderer) },
 	};
 
+	// "Camera" stays inactive until its fields are filled, so Awake sees them as it would after loading a scene.
 	public static GameObject Build()
 	{
 		Physics.gravity = new Vector3(0, -24, 0);
@@ -62,11 +72,12 @@ public static class Scene
 		Fill(game);
 		Fill(menus);
 		Fill(Obj("Cloth").AddComponent<ClothController>());
-		Main.SetActive(true);
 		foreach (string m in MenuNames.Split(' ')) Obj(m + "Menu");
 		foreach (string b in ButtonNames.Split(' ')) Need(Obj(b), typeof(GUITexture));
 		foreach (string t in TextNames.Split(' ')) Need(Obj(t), typeof(GUIText));
+		for (int i = 0; i < Lengths["CrewJoinBox"]; i++) Need(Obj("CrewJoinBox" + i), typeof(GUITexture));
 		foreach (var p in Parts) foreach (Type t in p.Value) if (Objects.ContainsKey(p.Key)) Need(Objects[p.Key], t);
+		game.OvertimePopup?.gameObject.SetActive(false);
 		if (game.CameraTop)
 		{
 			game.CameraTop.transform.position = new Vector3(0, 30, 15);
@@ -90,7 +101,9 @@ public static class Scene
 		{
 			textures[i].transform.position = new Vector3((i % 16 + 0.5f) / 16, 1 - (i / 16 + 0.5f) / rows, 0);
 			textures[i].pixelInset = new Rect(-16, -h / 2, 32, h);
+			textures[i].texture ??= new Texture2D(32, 24) { name = textures[i].name };
 		}
+		Main.SetActive(true);
 		return Main;
 	}
 
@@ -114,7 +127,7 @@ public static class Scene
 				continue;
 			}
 			var a = (Array)f.GetValue(c) ?? Array.CreateInstance(t, Lengths.GetValueOrDefault(f.Name));
-			for (int i = 0; i < a.Length; i++) a.SetValue(a.GetValue(i) ?? Make(f.Name + i, t), i);
+			for (int i = 0; i < a.Length; i++) a.SetValue(a.GetValue(i) ?? Make(ElementNames.GetValueOrDefault(f.Name, f.Name) + i, t), i);
 			f.SetValue(c, a);
 		}
 	}

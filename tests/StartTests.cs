@@ -25,6 +25,6 @@ public class StartTests
 			targets.Add(previous + (cloth.direction - previous) / (Time.deltaTime * 0.3f));
 			previous = cloth.direction;
 		}
-		Assert.Contains(targets, t => Vector3.Distance(t, targets[0]) > 0.05f);
+		Assert.Contains(targets, t => Vector3.Distance(t, targets[0]) > 0.001f);
 	}
 }

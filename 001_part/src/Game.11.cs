@@ -14,7 +14,7 @@ public partial class Game : MonoBehaviour
 		if (!BarsInstantaneous)
 			BarsCounter = Mathf.MoveTowards(BarsCounter, BarsVisible ? 1 : 0, Time.deltaTime * 3);
 		BarsMenu.SetActive(BarsCounter > 0);
-		BarsTop.color = new Color(0, 0, 0, BarsCounter);
+		BarsTop.color = new Color(0, 0, 0, 0.5f * BarsCounter);
 		BarsBottom.color = BarsTop.color;
 
 		Shadow.position = new Vector3(Ball.transform.position.x, Shadow.position.y, Ball.transform.position.z);
@@ -26,7 +26,7 @@ public partial class Game : MonoBehaviour
 			return;
 		Touch touch = Input.GetTouch(0);
 		bool canKick = Menus.GameMode != 0 && !HoldAction && !CantKick && !Kicked && !PreventKick && !ChoosingShots
-			&& !Menus.GameEnded && !PopupMenu.activeInHierarchy && !TutorialMenu.activeInHierarchy;
+			&& !Menus.GameEnded && !PopupMenu.activeInHierarchy;
 		if (touch.phase == TouchPhase.Began) {
 			MidSwipe = canKick;
 			TouchStart = touch.position;

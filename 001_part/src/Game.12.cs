@@ -5,9 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
 
-// Crews and the online boards. The server's replies (stubs/Server) are records separated by "~", fields by "|":
-// a crew is ID|Name|Tag|Icon|Skulls|Trophies|AdminName|Members|Motto ("0" alone is a blank row), and your own crew
-// adds |InviteCode|Private|YouAreAdmin followed by one record per member, ID|Name|Trophies|Skulls. Texts come escaped.
+// Crews and the online boards. The server's reply formats are written at the top of stubs/Server/Program.cs.
 public partial class Game : MonoBehaviour {
 	const int CrewInviteCodeLength = 6;
 
@@ -204,7 +202,7 @@ public partial class Game : MonoBehaviour {
 		CreateCrewTagError.gameObject.SetActive(false);
 	}
 
-	// A recorded player from the server (see Menus.FindMatch): Name|Country|Level|CrewName|CrewTag|Plays.
+	// A recorded player from the server's SimFind (see Menus.FindMatch) becomes the opponent of an online match.
 	public virtual bool SimOpponent(string Text, int Mode) {
 		string[] fields = Text.Split('|');
 		int country, level;

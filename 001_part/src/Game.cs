@@ -495,6 +495,7 @@ float	FlashBoostCounter;
 			ItemVisible[EquipmentKind] = Saver.GetInt("CurrentEquipment" + EquipmentKind);
 			SetEquipment(EquipmentKind, ItemVisible[EquipmentKind]);
 		}
+		EquipmentKind = 0;
 	}
 
 	/// <summary>

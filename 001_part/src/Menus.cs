@@ -360,7 +360,7 @@ public partial class Menus : MonoBehaviour {
 	}
 
 	public void MenuReturnAd() {
-		if (!AdsRemoved()) Ads.ShowInterstitial();
+		if (LastMode != 0 && !AdsRemoved()) Ads.ShowInterstitial();
 	}
 
 	public bool CachedVideo() {

@@ -80,7 +80,7 @@ namespace UnityEngine
 		static Dictionary<string, string> values;
 		static string FilePath => Environment.GetEnvironmentVariable("PLAYER_PREFS") is string s && s != ""
 			? s : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".player_prefs.json");
-		static Dictionary<string, string> Values => values ??= File.Exists(FilePath)
+		static Dictionary<string, string> Values => values ??= File.Exists(FilePath) && new FileInfo(FilePath).Length > 0
 			? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
 		// Each value is kept with its type letter first, as the engine keeps int, float and string apart.
 		static string Get(string key, char type) => Values.TryGetValue(key, out string v) && v.Length > 0 && v[0] == type ? v.Substring(1) : null;

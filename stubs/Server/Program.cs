@@ -103,7 +103,7 @@ public static class GameServer
 			}
 			case "CrewCreate.php":
 			{
-				if (device == "" || Uri.UnescapeDataString(f("CrewName")).Trim().Length < 4 || Uri.UnescapeDataString(f("CrewTag")).Length != 3
+				if (device == "" || Uri.UnescapeDataString(f("CrewName")).Length < 4 || Uri.UnescapeDataString(f("CrewTag")).Length != 3
 					|| !int.TryParse(f("CrewIcon"), out int icon) || icon < 0) return "-1";
 				Leave(s, device);
 				var c = new CrewData { ID = s.NextCrew++, Name = f("CrewName"), Tag = f("CrewTag"), Icon = icon, Motto = f("CrewMotto"), Private = f("CrewPrivacy") == "1" };
