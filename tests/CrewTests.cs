@@ -25,7 +25,7 @@ public class CrewTests : IDisposable
 	public void Dispose() => server.StopAsync().Wait();
 
 	string Post(string file, string fields) =>
-		http.PostAsync(url + "/System/HoopCrew/" + file, new StringContent(fields, null, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+		http.PostAsync(url + "/System/" + App.SystemName + "/" + file, new StringContent(fields, null, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
 
 	// A crew made on the server by another device; returns its record as the admin sees it.
 	string[] Create(string device, string name, string tag, int privacy = 0) =>
@@ -129,7 +129,7 @@ public class CrewTests : IDisposable
 	public void TheOnlineScreenShowsBoardsCountdownAndStamina()
 	{
 		Create("a1", "Rim Rockers", "RIM");
-		http.GetStringAsync(url + "/System/HoopCrew/AddWins.php?UserID=a1&Group=3").Wait();
+		http.GetStringAsync(url + "/System/" + App.SystemName + "/AddWins.php?UserID=a1&Group=3").Wait();
 		Create("d1", "Good Team", "ABC");
 		string[] o = Run("d1", "tap MainProfile\nwait 1\ntap CrewInBack\ntap MainPlay\ntap PlayOnline\nwait 1\nscreen");
 		Assert.Contains("OnlineNames0 = Rim Rockers", o);

@@ -3,10 +3,10 @@
 /// store bundle.
 /// </summary>
 public static class App {
-	public const string Name = "Hoop Crew";
-	public const string SystemName = "HoopCrew";
-	public const string EvbebexURL = "hoopcrew";
-	public const string BundleID = "com.studio.hoopcrew";
+	public const string Name = "Court Crews";
+	public const string SystemName = "CourtCrews";
+	public const string EvbebexURL = "courtcrews";
+	public const string BundleID = "com.studio.courtcrews";
 }
 
 public enum AndroidStorefronts {

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public static Dictionary<string, long> Scores = new Dictionary<string, long>();
 		public static bool Authenticated => true;
-		public static string PlayerAlias => "Player";
 		public static void ReportScore(string board, long value)
 		{
 			Scores[board] = value;
