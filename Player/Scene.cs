@@ -48,6 +48,7 @@ public static class Scene
 		["PlayoffsPlay"] = "SeasonPMenu", ["FriendBonusValue"] = "MainMenu", ["OnlneCountries"] = "OnlineMenu",
 		["NameFont"] = "ScoreMenu", ["EquipmentUnlockBadges"] = "EquipmentMenu", ["JoinCrew"] = "CrewJoinMenu",
 		["CrewSearch"] = "CrewJoinMenu", ["CreateCrew"] = "CrewCreateMenu", ["NotInCrewCategory"] = "CrewOutMenu",
+		["CrewJoinMenu"] = "CrewOutMenu", ["CrewCreateMenu"] = "CrewOutMenu",
 	};
 
 	static readonly Dictionary<string, Type[]> Parts = new()
@@ -87,9 +88,10 @@ public static class Scene
 		var menuList = Objects.Values.Where(g => g.name.EndsWith("Menu")).ToList();
 		foreach (GameObject g in Objects.Values)
 		{
-			if (g.name.EndsWith("Menu") || g.name.EndsWith("Ball") || g == Main) continue;
-			string menu = Parents.Where(p => g.name.StartsWith(p.Key)).Select(p => p.Value).FirstOrDefault()
-				?? menuList.Select(m => m.name).Where(m => g.name.StartsWith(m[..^4])).OrderByDescending(m => m.Length).FirstOrDefault();
+			if (g.name.EndsWith("Ball") || g == Main) continue;
+			string menu = Parents.Where(p => g.name.StartsWith(p.Key)).Select(p => p.Value).FirstOrDefault();
+			if (menu == null && g.name.EndsWith("Menu")) continue;
+			menu ??= menuList.Select(m => m.name).Where(m => g.name.StartsWith(m[..^4])).OrderByDescending(m => m.Length).FirstOrDefault();
 			if (menu != null && Objects.TryGetValue(menu, out var parent)) g.transform.parent = parent.transform;
 		}
 
