@@ -35,9 +35,7 @@ public class CrewTests : IDisposable
 
 	static string Prefs(string extra = "", string name = "Bob")
 	{
-		string path = Path.Combine(Path.GetTempPath(), "crew-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(path, "{\"HitPlayYet\":\"i1\",\"PlayerName\":\"s" + name + "\",\"SeenOnlineMenu\":\"i1\"" + extra + "}");
-		return path;
+		return PlayerRun.Save("\"HitPlayYet\":\"i1\",\"PlayerName\":\"s" + name + "\",\"SeenOnlineMenu\":\"i1\"" + extra);
 	}
 
 	string[] Run(string device, string script, string prefs = null, bool online = true) =>
@@ -183,8 +181,7 @@ public class CrewTests : IDisposable
 	// Rules, called directly on a Game of blank parts.
 	static Game NewGame()
 	{
-		string prefs = Path.Combine(Path.GetTempPath(), "crew-rules.json");
-		Environment.SetEnvironmentVariable("PLAYER_PREFS", prefs);
+		Environment.SetEnvironmentVariable("PLAYER_PREFS", PlayerRun.Save());
 		var go = new GameObject("CrewRules");
 		go.SetActive(false);
 		var game = go.AddComponent<Game>();

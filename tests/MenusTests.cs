@@ -1,4 +1,3 @@
-using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -7,21 +6,12 @@ public class MenusTests
 	const string Named = "\"HitPlayYet\":\"i1\",\"PlayerName\":\"sAlice\"";
 	const string Training = "wait 1\ntap CountryBox\nwait 5\ntouch 320 480\nwait 2\nswipe 320 150 320 600\nwait 4\ntouch 320 480\nwait 1\ntap Boosts0\nwait 8\n";
 
-	static string Seed(string json)
-	{
-		string path = Path.Combine(Path.GetTempPath(), "menus-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(path, "{" + json + "}");
-		return path;
-	}
-
 	static string[] Play(string script, string prefs, string seed = "5")
 	{
 		string[] lines = PlayerRun.Run(script + "\nquit", prefs, seed: seed).Out.Split('\n').Select(l => l.TrimEnd()).ToArray();
 		Assert.DoesNotContain(lines, l => l.Contains("Exception"));
 		return lines;
 	}
-
-	static Dictionary<string, string> Saved(string prefs) => JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(prefs));
 
 	// Each expected line is found after the one before it.
 	static void InOrder(string[] lines, params string[] expected)
@@ -44,7 +34,7 @@ public class MenusTests
 	[Fact]
 	public void TrainingEndsInTheMainMenuWithTheWelcomePopupOnce()
 	{
-		string prefs = Seed("");
+		string prefs = PlayerRun.Save("");
 		string[] first = Play(Training + "screen\ntap PopupOne\nscreen", prefs);
 		InOrder(first, "MainMenu", "TickerCurrencyText = 0", "TickerRankValue = Rookie (1)", "PopupTitle = Welcome Rookie", "PopupOne", "MainMenu");
 		Assert.DoesNotContain("PopupMenu", first.SkipWhile(l => l != "PopupOne"));
@@ -57,24 +47,24 @@ public class MenusTests
 	[Fact]
 	public void NameIsAskedUntilGivenThenKept()
 	{
-		string prefs = Seed("\"HitPlayYet\":\"i1\"");
+		string prefs = PlayerRun.Save("\"HitPlayYet\":\"i1\"");
 		string[] lines = Play("wait 1\ntap MainPlay\ntype\ntype Alice\ntap MainPlay\nscreen\ntap PlayBack\ntap MainSettings\ntap SettingsChangeName\ntype Bob\nscreen", prefs);
 		Assert.DoesNotContain("no keyboard", lines);
 		InOrder(lines, "MainPlay", "MainPlay", "PlayMenu", "TickerName = Alice", "SettingsChangeName", "TickerName = Bob");
-		Assert.Equal("sBob", Saved(prefs)["PlayerName"]);
+		Assert.Equal("sBob", PlayerRun.Saved(prefs)["PlayerName"]);
 	}
 
 	[Fact]
 	public void SettingsToggleAndLeave()
 	{
-		string prefs = Seed(Named);
+		string prefs = PlayerRun.Save(Named);
 		string[] lines = Play("wait 1\ntap MainSettings\nscreen\ntap SettingsSound\ntap SettingsVibration\nscreen\ntap SettingsPrivacy\ntap SettingsBack\nscreen", prefs);
 		InOrder(lines, "SettingsMenu", "SettingsVibrationText = VIBRATION: OFF", "SettingsVibration", "SettingsVibrationText = VIBRATION: ON",
 			"OpenURL: http://games.example/AppPrivacyPolicy.pdf", "SettingsBack", "MainMenu");
 		Assert.DoesNotContain("SettingsMenu", Between(lines, "SettingsBack", "quit"));
-		Assert.Equal("i1", Saved(prefs)["MuteIt"]);
+		Assert.Equal("i1", PlayerRun.Saved(prefs)["MuteIt"]);
 		lines = Play("wait 1\ntap MainSettings\ntap SettingsSound\ntap SettingsTeam\nscreen", prefs);
-		Assert.Equal("i0", Saved(prefs)["MuteIt"]);
+		Assert.Equal("i0", PlayerRun.Saved(prefs)["MuteIt"]);
 		Assert.Contains("CountryMenu", Between(lines, "SettingsTeam", "quit"));
 	}
 
@@ -82,25 +72,25 @@ public class MenusTests
 	public void CountryArrowsWrapAndTheBoxSaves()
 	{
 		var items = new Sports().Equipment[0].Items;
-		string prefs = Seed(Named);
+		string prefs = PlayerRun.Save(Named);
 		string[] lines = Play("wait 1\ntap MainSettings\ntap SettingsTeam\ntap CountryArrowLeft\nscreen\ntap CountryArrowRight\ntap CountryArrowRight\nscreen\ntap CountryBox\nscreen", prefs);
 		InOrder(lines, "CountryArrowLeft", "CountryName = " + items[^1].Name.ToUpper(), "CountryArrowRight", "CountryArrowRight",
 			"CountryName = " + items[1].Name.ToUpper(), "CountryBox", "MainMenu");
 		Assert.DoesNotContain("CountryMenu", Between(lines, "CountryBox", "quit"));
-		Assert.Equal("i1", Saved(prefs)["Country"]);
+		Assert.Equal("i1", PlayerRun.Saved(prefs)["Country"]);
 	}
 
 	[Fact]
 	public void EquipmentUnlocksOnlyWithGoldAndInReachedTiers()
 	{
-		string prefs = Seed(Named + ",\"Currency\":\"i150\"");
+		string prefs = PlayerRun.Save(Named + ",\"Currency\":\"i150\"");
 		string[] lines = Play("wait 1\ntap MainEquipment\nscreen\ntap EquipmentButton1\nscreen\ntap EquipmentUnlockButton\nscreen\n" +
 			"tap EquipmentButton2\ntap EquipmentUnlockButton\nscreen\ntap PopupOne\ntap EquipmentButton4\ntap EquipmentUnlockButton\nscreen", prefs);
 		Assert.Contains(Between(lines, "EquipmentButton1", "EquipmentUnlockButton"), l => l == "EquipmentUnlockCost = -100");
 		Assert.Contains(Between(lines, "quit", "EquipmentButton1"), l => l.StartsWith("EquipmentStatValues0 = "));
 		InOrder(lines, "EquipmentUnlockButton", "TickerCurrencyText = 50", "EquipmentButton2", "EquipmentUnlockButton", "PopupTitle = Not Enough Gold",
 			"EquipmentButton4", "EquipmentUnlockButton", "PopupTitle = Tier Locked");
-		var saved = Saved(prefs);
+		var saved = PlayerRun.Saved(prefs);
 		Assert.Equal("i1", saved["Unlok0_1"]);
 		Assert.False(saved.ContainsKey("Unlok0_2"));
 		Assert.Equal("i50", saved["Currency"]);
@@ -110,29 +100,29 @@ public class MenusTests
 	[Fact]
 	public void StoreShowsPricesBuysNothingUnpaidAndPaysThePrizeOncePerDay()
 	{
-		string prefs = Seed(Named);
+		string prefs = PlayerRun.Save(Named);
 		string[] lines = Play("wait 1\ntap MainShop\nscreen\ntap StoreGold0\nscreen\ntap StorePrize\ntap StorePrize\ntap StoreBack\nscreen", prefs);
 		InOrder(lines, "StoreMenu", "StorePrice0 = " + Store.Price("gold0"), "StoreGold0", "Store: purchase gold0", "TickerCurrencyText = 0",
 			"StorePrize", "StorePrize", "StoreBack", "TickerCurrencyText = 20");
 		Assert.DoesNotContain("StoreMenu", Between(lines, "StoreBack", "quit"));
-		Assert.Equal("i20", Saved(prefs)["Currency"]);
+		Assert.Equal("i20", PlayerRun.Saved(prefs)["Currency"]);
 	}
 
 	[Fact]
 	public void RatePaysOnceOpensTheStoreLinkAndHides()
 	{
-		string prefs = Seed(Named);
+		string prefs = PlayerRun.Save(Named);
 		string[] lines = Play("wait 1\ntap MainRate\ntap MainRate\nscreen", prefs);
 		Assert.Single(lines, "MainRate");
 		Assert.Contains("OpenURL: " + Menus.GenerateGoogleLink(App.BundleID), lines);
 		Assert.Contains("TickerCurrencyText = 20", lines);
-		Assert.Equal("i20", Saved(prefs)["Currency"]);
+		Assert.Equal("i20", PlayerRun.Saved(prefs)["Currency"]);
 	}
 
 	[Fact]
 	public void MoreOpensAndClosesAndLeaderboardsShowTheReportedScores()
 	{
-		string prefs = Seed(Named + ",\"SeenSeasonMenu\":\"i1\",\"ViewedMenuTutorial\":\"i1\"");
+		string prefs = PlayerRun.Save(Named + ",\"SeenSeasonMenu\":\"i1\",\"ViewedMenuTutorial\":\"i1\"");
 		string[] lines = Play("wait 1\ntap MainMore\nscreen\ntap MoreBack\nscreen\ntap MainPlay\ntap PlaySingle\ntap SeasonMatchPlay\nwait 60\n" +
 			"tap GameOverContinue\ntap PopupTwo2\nwait 3\ntap SeasonMatchBack\ntap PlayBack\ntap MainLeaderboards\nscreen\ntap LeaderboardsExit\nscreen", prefs);
 		InOrder(lines, "MainMore", "MoreMenu", "MoreBack", "MainMenu", "MainLeaderboards", "LeaderboardsMenu", "LeaderboardsExit");
@@ -145,13 +135,13 @@ public class MenusTests
 	[Fact]
 	public void MenuTutorialTakesOnlyTheFlashingButton()
 	{
-		string prefs = Seed(Named + ",\"SeenSeasonMenu\":\"i1\"");
+		string prefs = PlayerRun.Save(Named + ",\"SeenSeasonMenu\":\"i1\"");
 		string[] lines = Play("wait 1\ntap MainPlay\ntap PlaySingle\ntap SeasonMatchPlay\nwait 60\ntap GameOverContinue\ntap PopupTwo2\nwait 3\nscreen\n" +
 			"tap PopupOne\ntap MainSettings\ntap MainPlay\ntap MainShop\ntap StorePrize\ntap MainSettings\ntap MainPlay\nwait 1\nscreen", prefs);
 		InOrder(lines, "PopupTitle = Training Complete", "MainShop", "StorePrize", "MainPlay", "PopupTitle = " + Loc.L("PR_Claimed"));
 		Assert.DoesNotContain("MainSettings", lines);
 		Assert.Single(Between(lines, "PopupTwo2", "quit"), "MainPlay");
-		Assert.Equal("i1", Saved(prefs)["ConsecutiveLogins"]);
+		Assert.Equal("i1", PlayerRun.Saved(prefs)["ConsecutiveLogins"]);
 	}
 
 	[Fact]
@@ -198,9 +188,9 @@ public class MenusTests
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		string Claim(long ago, int logins)
 		{
-			string prefs = Seed(Named + ",\"ClaimedAPrizeEver\":\"i1\",\"ConsecutiveLogins\":\"i" + logins + "\",\"LastPrizeTime\":\"s" + (now - ago) + "\"");
+			string prefs = PlayerRun.Save(Named + ",\"ClaimedAPrizeEver\":\"i1\",\"ConsecutiveLogins\":\"i" + logins + "\",\"LastPrizeTime\":\"s" + (now - ago) + "\"");
 			Play("wait 1\ntap MainShop\ntap StorePrize", prefs);
-			var saved = Saved(prefs);
+			var saved = PlayerRun.Saved(prefs);
 			return (saved.GetValueOrDefault("Currency") ?? "i0") + " " + saved["ConsecutiveLogins"];
 		}
 		Assert.Equal("i0 i1", Claim(86400 - 60, 1));

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Text.Json;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -8,7 +9,7 @@ public static class PlayerRun
 	public static (string Out, string Prefs) Run(string script, string prefs = null, string deviceId = null,
 		string seed = null, string server = null, int timeoutSeconds = 120)
 	{
-		prefs ??= Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		prefs ??= Save();
 		var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
 		{
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
@@ -29,6 +30,16 @@ public static class PlayerRun
 		}
 		return (output.Result + errors.Result, prefs);
 	}
+
+	// A new save file holding the given entries as PlayerPrefs keeps them ("Key":"i1", ...); none: no file yet.
+	public static string Save(string json = null)
+	{
+		string path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		if (json != null) File.WriteAllText(path, "{" + json + "}");
+		return path;
+	}
+
+	public static Dictionary<string, string> Saved(string path) => JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path));
 
 	static void Set(ProcessStartInfo psi, string name, string value)
 	{
