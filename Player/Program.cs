@@ -79,7 +79,7 @@ public static class Program
 	static void Type(string text)
 	{
 		var k = TouchScreenKeyboard.Last;
-		if (k == null) { Engine.Output("no keyboard"); return; }
+		if (k == null || !k.active) { Engine.Output("no keyboard"); return; }
 		k.text = text;
 		k.done = true;
 		k.active = false;

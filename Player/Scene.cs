@@ -49,6 +49,7 @@ public static class Scene
 		["NameFont"] = "ScoreMenu", ["EquipmentUnlockBadges"] = "EquipmentMenu", ["JoinCrew"] = "CrewJoinMenu",
 		["CrewSearch"] = "CrewJoinMenu", ["CreateCrew"] = "CrewCreateMenu", ["NotInCrewCategory"] = "CrewOutMenu",
 		["CrewJoinMenu"] = "CrewOutMenu", ["CrewCreateMenu"] = "CrewOutMenu",
+		["MyCrewMenu"] = "CrewInMenu",
 	};
 
 	static readonly Dictionary<string, Type[]> Parts = new()
@@ -79,6 +80,7 @@ public static class Scene
 		for (int i = 0; i < Lengths["CrewJoinBox"]; i++) Need(Obj("CrewJoinBox" + i), typeof(GUITexture));
 		foreach (var p in Parts) foreach (Type t in p.Value) if (Objects.ContainsKey(p.Key)) Need(Objects[p.Key], t);
 		game.OvertimePopup?.gameObject.SetActive(false);
+		game.PopupMenu.SetActive(false);
 		if (game.CameraTop)
 		{
 			game.CameraTop.transform.position = new Vector3(0, 30, 15);
@@ -95,13 +97,14 @@ public static class Scene
 			if (menu != null && Objects.TryGetValue(menu, out var parent)) g.transform.parent = parent.transform;
 		}
 
-		// Every GUITexture gets a cell of its own on a grid of 16 columns over the screen.
+		// Every GUITexture gets a cell of its own on a grid of 16 columns over the screen; the bars the game stretches
+		// over their neighbours (…Fill) lie behind them.
 		var textures = Objects.Values.Select(g => g.GetComponent<GUITexture>()).Where(t => t != null).ToList();
 		int rows = (textures.Count + 15) / 16;
 		float h = Mathf.Min(24, 960f / rows - 4);
 		for (int i = 0; i < textures.Count; i++)
 		{
-			textures[i].transform.position = new Vector3((i % 16 + 0.5f) / 16, 1 - (i / 16 + 0.5f) / rows, 0);
+			textures[i].transform.position = new Vector3((i % 16 + 0.5f) / 16, 1 - (i / 16 + 0.5f) / rows, textures[i].name.Contains("Fill") ? -1 : 0);
 			textures[i].pixelInset = new Rect(-16, -h / 2, 32, h);
 			textures[i].texture ??= new Texture2D(32, 24) { name = textures[i].name };
 		}

@@ -47,8 +47,8 @@ public class CrewTests : IDisposable
 		Create("a1", "Rim Rockers", "RIM");
 		string full = Create("a2", "Full House", "FUL")[0];
 		for (int i = 0; i < 19; i++) Join("f" + i, full);
-		string[] o = Run("d1", "tap MainProfile\nwait 1\nscreen\ntap CrewOutCreate\nscreen");
-		Assert.Contains("JoinCrewNames0 = Rim Rockers", o);
+		string[] o = Run("d1", "tap MainProfile\nwait 1\nscreen\ntap CrewOutBack\ntap MainProfile\nscreen\ntap CrewOutCreate\nscreen");
+		Assert.Equal(2, o.Count(l => l == "JoinCrewNames0 = Rim Rockers"));
 		Assert.Contains("JoinCrewMembers0 = 1/20", o);
 		Assert.DoesNotContain(o, l => l.Contains("Full House"));
 		Assert.Contains("CrewCreateMenu", o);
@@ -59,7 +59,7 @@ public class CrewTests : IDisposable
 	{
 		string[] o = Run("d1", "tap MainProfile\nwait 1\ntap CrewOutCreate\ntap CrewCreateName\ntype abc\ntap CrewCreateTag\nscreen\nmark\n"
 			+ "tap CrewCreateName\ntype Good Team\ntap CrewCreateTag\ntype abc\ntap CrewCreateMotto\ntype We win\ntap CrewCreateIcon\n"
-			+ "tap CrewChooseIconButtons5\ntap CrewCreateCreate\nwait 1\nscreen\ntap CrewInBack\nscreen");
+			+ "tap CrewChooseIconButtons5\ntap CrewCreateCreate\nwait 1\nscreen\ntap CrewInBack\nscreen\ntap MainProfile\nscreen");
 		int mark = Array.IndexOf(o, "unknown command mark");
 		Assert.Contains(o.Take(mark), l => l.StartsWith("CreateCrewNameError = "));
 		Assert.DoesNotContain(o.Take(mark), l => l.StartsWith("CreateCrewTag ="));
@@ -68,7 +68,7 @@ public class CrewTests : IDisposable
 		Assert.Contains("MyCrewName = (ABC) Good Team", o);
 		Assert.Contains("MyCrewDescription = We win", o);
 		Assert.Contains("MyCrewInviteCodeValue = " + crew[9], o);
-		Assert.Contains("MyCrewMembersNames0 = Bob", o);
+		Assert.Equal(2, o.Count(l => l == "MyCrewMembersNames0 = Bob"));
 		Assert.Contains("MainTeamText = GOOD TEAM", o);
 	}
 
@@ -161,9 +161,13 @@ public class CrewTests : IDisposable
 	{
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		string empty = $",\"Stamina\":\"f0\",\"StaminaTime\":\"i{now - 30}\"";
-		string[] o = Run("d1", "tap MainPlay\ntap PlayOnline\nwait 1\nscreen\ntap OnlineBuy\nwait 1\nscreen\ntap OnlinePlay\nwait 1\nscreen",
-			Prefs(empty + ",\"Currency\":\"i30\""));
-		Assert.Contains(o, l => l.StartsWith("OnlineStaminaTimer = 29:"));
+		string[] o = Run("d1", "tap MainPlay\ntap PlayOnline\nwait 1\nscreen\ntap OnlineBack\ntap PlaySingle\ntap SeasonMatchPlay\nwait 4\ntap Pause\n"
+			+ "tap PopupTwo1\nwait 3\ntap SeasonMatchBack\ntap PlayOnline\nwait 1\nscreen\ntap OnlineBuy\nwait 1\nscreen\ntap OnlinePlay\nwait 1\nscreen",
+			Prefs(empty + ",\"Currency\":\"i30\",\"SeenSeasonMenu\":\"i1\",\"ViewedMenuTutorial\":\"i1\""));
+		// the timer counts on after a match
+		string[] timers = o.Where(l => l.StartsWith("OnlineStaminaTimer = 29:")).ToArray();
+		Assert.Equal(2, timers.Length);
+		Assert.NotEqual(timers[0], timers[1]);
 		Assert.Contains("OnlineStaminaTimer = FULL", o);
 		Assert.Contains("TickerCurrencyText = 10", o);
 		Assert.Contains(o, l => l.StartsWith("PopupBody = No opponent"));

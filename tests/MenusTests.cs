@@ -85,25 +85,27 @@ public class MenusTests
 	{
 		string prefs = PlayerRun.Save(Named + ",\"Currency\":\"i150\"");
 		string[] lines = Play("wait 1\ntap MainEquipment\nscreen\ntap EquipmentButton1\nscreen\ntap EquipmentUnlockButton\nscreen\n" +
-			"tap EquipmentButton2\ntap EquipmentUnlockButton\nscreen\ntap PopupOne\ntap EquipmentButton4\ntap EquipmentUnlockButton\nscreen", prefs);
+			"tap EquipmentButton2\ntap EquipmentUnlockButton\nscreen\ntap PopupOne\ntap EquipmentButton4\ntap EquipmentUnlockButton\nscreen\ntap PopupOne\ntap EquipmentButton0", prefs);
 		Assert.Contains(Between(lines, "EquipmentButton1", "EquipmentUnlockButton"), l => l == "EquipmentUnlockCost = -100");
 		Assert.Contains(Between(lines, "quit", "EquipmentButton1"), l => l.StartsWith("EquipmentStatValues0 = "));
 		InOrder(lines, "EquipmentUnlockButton", "TickerCurrencyText = 50", "EquipmentButton2", "EquipmentUnlockButton", "PopupTitle = Not Enough Gold",
-			"EquipmentButton4", "EquipmentUnlockButton", "PopupTitle = Tier Locked");
+			"EquipmentButton4", "EquipmentUnlockButton", "PopupTitle = Tier Locked", "EquipmentButton0");
 		var saved = PlayerRun.Saved(prefs);
 		Assert.Equal("i1", saved["Unlok0_1"]);
 		Assert.False(saved.ContainsKey("Unlok0_2"));
 		Assert.Equal("i50", saved["Currency"]);
-		Assert.Equal("i1", saved["CurrentEquipment0"]);
+		Assert.Equal("i0", saved["CurrentEquipment0"]);
 	}
 
 	[Fact]
 	public void StoreShowsPricesBuysNothingUnpaidAndPaysThePrizeOncePerDay()
 	{
 		string prefs = PlayerRun.Save(Named);
-		string[] lines = Play("wait 1\ntap MainShop\nscreen\ntap StoreGold0\nscreen\ntap StorePrize\ntap StorePrize\ntap StoreBack\nscreen", prefs);
-		InOrder(lines, "StoreMenu", "StorePrice0 = " + Store.Price("gold0"), "StoreGold0", "Store: purchase gold0", "TickerCurrencyText = 0",
-			"StorePrize", "StorePrize", "StoreBack", "TickerCurrencyText = 20");
+		string[] lines = Play("wait 1\ntap MainShop\nscreen\ntap StoreGold0\nscreen\ntap StorePrize\nscreen\ntap StorePrize\ntap StoreBack\nscreen", prefs);
+		InOrder(lines, "StoreMenu", "StorePrice0 = " + Store.Price("gold0"), "StorePrice2 = " + Store.Price("gold2"), "StoreGold0", "Store: purchase gold0",
+			"TickerCurrencyText = 0", "StorePrize", "StorePrize", "StoreBack", "TickerCurrencyText = 20");
+		// the day's wait has just begun
+		Assert.Contains(lines, l => l.StartsWith("StorePrizeText = 23:59:5"));
 		Assert.DoesNotContain("StoreMenu", Between(lines, "StoreBack", "quit"));
 		Assert.Equal("i20", PlayerRun.Saved(prefs)["Currency"]);
 	}

@@ -95,10 +95,10 @@ public partial class Game : MonoBehaviour {
 		while (true) {
 			long last;
 			long.TryParse(Saver.Get("LastPrizeTime"), out last);
-			Menus.TimeSinceLastPrize = last > 0 ? DateTimeOffset.UtcNow.ToUnixTimeSeconds() - last : Menu.TimeBetweenPrizes;
+			Menus.TimeSinceLastPrize = last > 0 ? (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - last * 1000) / 1000f : Menu.TimeBetweenPrizes;
 			float left = Menu.TimeBetweenPrizes - Menus.TimeSinceLastPrize;
 			if (left <= 0) StorePrizeText.text = Loc.L("Claim").ToUpper();
-			else StorePrizeText.text = TimeSpan.FromSeconds(Mathf.Ceil(left)).ToString(@"hh\:mm\:ss");
+			else StorePrizeText.text = ((int)left / 3600).ToString("00") + ":" + ((int)left % 3600 / 60).ToString("00") + ":" + ((int)left % 60).ToString("00");
 			if (!Menus.IsTutorial) StorePrize.color = new Color(0.5f, 0.5f, 0.5f, left <= 0 ? 0.5f : 0.2f);
 			yield return null;
 		}

@@ -246,6 +246,9 @@ public partial class Game : MonoBehaviour {
 
   public virtual void ShowBoards(List<Crew> Crews, int YourCrewRank) {
     Menu.Hid("Loading");
+    // The stamina timer runs whenever the online screen is shown, fetched or cached (a match stops it).
+    StopCoroutine("TickStaminaTimer");
+    StartCoroutine("TickStaminaTimer");
     // Only one of the two notices is shown per call. The first-visit popup takes priority, and the
     // team notice is shown only to players who have played a match and have no team.
     if (!Saver.GetBoolean("SeenOnlineMenu")) {
@@ -445,6 +448,7 @@ public partial class Game : MonoBehaviour {
     StorePrizePayouts.text = payouts;
     StorePrice0.text = Menu.PurchasableItemCost("gold0");
     StorePrice1.text = Menu.PurchasableItemCost("gold1");
+    StorePrice2.text = Menu.PurchasableItemCost("gold2");
     StorePrice3.text = Menu.PurchasableItemCost("gold3");
     StorePrice4.text = Menu.PurchasableItemCost("gold4");
     StorePriceDoubler.text = Menu.PurchasableItemCost("doubler");

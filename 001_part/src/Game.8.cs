@@ -400,8 +400,6 @@ public partial class Game : MonoBehaviour {
 								print((object)game.TheTime);
 								game.ReVerifySubtraction = (int)Time.time;
 							} else Menu.Popup(Loc.L("Error"), Loc.L("errorServer"));
-							game.StopCoroutine("TickStaminaTimer");
-							game.StartCoroutine("TickStaminaTimer");
 							game.ShowBoards(crews, int.Parse(parts[2]));
 						} else game.CrewFormatError("7");
 					} else game.CrewConnectionError();

@@ -5,6 +5,7 @@ public partial class Game : MonoBehaviour {
 		Menu = GetComponent<Menus> ();
 		Sport = new Sports ();
 		ItemVisible = new int[Sport.Equipment.Length];
+		ResetCurrent ();
 		// One cost per ball; the first ball is free, each tier costs more.
 		EquipmentCosts = new int[] { 0, 100, 150, 200, 400, 500, 600, 1000, 1250, 1500, 5000 };
 		RankNames = new string[] { "Rookie", "Amateur", "Starter", "Sixth Man", "Captain", "Pro", "Veteran", "All-Star", "MVP", "Champion", "Legend", "Hall of Famer" };

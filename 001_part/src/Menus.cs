@@ -88,14 +88,16 @@ public partial class Menus : MonoBehaviour {
 		}
 	}
 
+	// The topmost texture under the finger takes the touch: the one with the highest z, as the engine's GUI layer tests hits.
 	GUITexture ButtonAt(Vector2 position) {
 		bool popupOpen = Get("PopupMenu") != null && Get("PopupMenu").activeInHierarchy;
+		GUITexture top = null;
 		foreach (GUITexture button in FindObjectsOfType(typeof(GUITexture))) {
 			if (!button.enabled || button == Fader || button == LoadingCover) continue;
 			if (popupOpen && !button.gameObject.name.StartsWith("Popup")) continue;
-			if (button.HitTest(position)) return button;
+			if (button.HitTest(position) && (top == null || button.transform.position.z > top.transform.position.z)) top = button;
 		}
-		return null;
+		return top;
 	}
 
 	void Press(string name) {
@@ -147,11 +149,15 @@ public partial class Menus : MonoBehaviour {
 		if (name == "Popup") ClosePopup();
 	}
 
+	// Hides every menu but those inside another menu (tabs keep their state and show again with it). A one-button notice
+	// stays until its button is pressed; a question (two buttons) belongs to the screen it asked on and is closed.
 	public void RestartMenus() {
+		GameObject notice = PopupOne.gameObject.activeInHierarchy ? Get("PopupMenu") : null;
 		foreach (GameObject menu in Resources.FindObjectsOfTypeAll(typeof(GameObject))) {
-			if (menu.name.EndsWith("Menu") && menu != gameObject) menu.SetActive(false);
+			Transform parent = menu.transform.parent;
+			if (menu.name.EndsWith("Menu") && menu != gameObject && menu != notice && (parent == null || !parent.name.EndsWith("Menu"))) menu.SetActive(false);
 		}
-		ClosePopup();
+		if (notice == null) ClosePopup();
 	}
 
 	public void Popup(string title, string body) {
@@ -348,7 +354,7 @@ public partial class Menus : MonoBehaviour {
 	}
 
 	public void Restore() {
-		Store.Restore(paid => { });
+		Store.Restore(Grant);
 	}
 
 	bool AdsRemoved() {

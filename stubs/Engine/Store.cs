@@ -1,5 +1,5 @@
 // Stand-in for the store (billing) plug-in, not the real thing: lists products with a price; every purchase
-// and restore answers "not paid".
+// answers "not paid" and a restore finds nothing paid.
 using System;
 
 namespace UnityEngine
@@ -12,10 +12,7 @@ namespace UnityEngine
 			Engine.Output("Store: purchase " + id);
 			done?.Invoke(false);
 		}
-		public static void Restore(Action<bool> done)
-		{
-			Engine.Output("Store: restore");
-			done?.Invoke(false);
-		}
+		// The real store calls restored with the id of each product paid for before; here none was.
+		public static void Restore(Action<string> restored) => Engine.Output("Store: restore");
 	}
 }
