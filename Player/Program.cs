@@ -47,9 +47,9 @@ public static class Program
 		for (int i = 0; i < n; i++) Engine.Frame();
 	}
 
-	static void Touch(TouchPhase phase, Vector2 at, Vector2 delta)
+	static void Touch(TouchPhase phase, Vector2 at)
 	{
-		Input.Queue(new Touch { fingerId = 0, position = at, deltaPosition = delta, deltaTime = 1f / 60, tapCount = 1, phase = phase });
+		Input.Queue(new Touch { position = at, phase = phase });
 		Engine.Frame();
 	}
 
@@ -63,16 +63,16 @@ public static class Program
 
 	static void Press(Vector2 at)
 	{
-		Touch(TouchPhase.Began, at, Vector2.zero);
-		Touch(TouchPhase.Ended, at, Vector2.zero);
+		Touch(TouchPhase.Began, at);
+		Touch(TouchPhase.Ended, at);
 		Frames(Settle);
 	}
 
 	static void Swipe(Vector2 from, Vector2 to)
 	{
-		Touch(TouchPhase.Began, from, Vector2.zero);
-		for (int i = 1; i <= 12; i++) Touch(TouchPhase.Moved, Vector2.Lerp(from, to, i / 12f), (to - from) / 12);
-		Touch(TouchPhase.Ended, to, Vector2.zero);
+		Touch(TouchPhase.Began, from);
+		for (int i = 1; i <= 12; i++) Touch(TouchPhase.Moved, Vector2.Lerp(from, to, i / 12f));
+		Touch(TouchPhase.Ended, to);
 		Frames(Settle);
 	}
 

@@ -68,7 +68,6 @@ public static class Scene
 		Main = Obj("Camera");
 		Main.SetActive(false);
 		Main.AddComponent<Camera>();
-		Main.tag = "MainCamera";
 		var game = Main.AddComponent<Game>();
 		var menus = Main.AddComponent<Menus>();
 		Fill(game);

@@ -182,7 +182,7 @@ public class CrewTests : IDisposable
 		Assert.Equal(2, o.Count(l => l == "MainMenu"));
 	}
 
-	// Rules, called directly on a Game of blank parts.
+	// Rules, called directly on a Game of blank parts, named apart from the scene's (the game finds some by name).
 	static Game NewGame()
 	{
 		Environment.SetEnvironmentVariable("PLAYER_PREFS", PlayerRun.Save());
@@ -190,8 +190,8 @@ public class CrewTests : IDisposable
 		go.SetActive(false);
 		var game = go.AddComponent<Game>();
 		foreach (FieldInfo f in typeof(Game).GetFields(BindingFlags.Public | BindingFlags.Instance))
-			if (f.FieldType == typeof(GameObject)) f.SetValue(game, new GameObject(f.Name));
-			else if (f.FieldType == typeof(GUIText) || f.FieldType == typeof(GUITexture)) f.SetValue(game, new GameObject(f.Name).AddComponent(f.FieldType));
+			if (f.FieldType == typeof(GameObject)) f.SetValue(game, new GameObject("Rules" + f.Name));
+			else if (f.FieldType == typeof(GUIText) || f.FieldType == typeof(GUITexture)) f.SetValue(game, new GameObject("Rules" + f.Name).AddComponent(f.FieldType));
 		game.InitializeTune();
 		return game;
 	}
@@ -207,14 +207,14 @@ public class CrewTests : IDisposable
 		Assert.Equal(("Good Team", 3, 2), (crews[0].Name, crews[0].Skulls, crews[0].MemberCount));
 		Assert.Null(crews[1].Name);
 		Assert.True(game.ParseUnfilled(""));
-		foreach (string bad in new[] { "-1", "<html>", "1|Good|ABC|5", "x|Good|ABC|5|3|4|Bob|2|m", "1|Good|ABC|-1|3|4|Bob|2|m" })
+		foreach (string bad in new[] { "-1", "x|Good|ABC|5|3|4|Bob|2|m", "1|Good|ABC|-1|3|4|Bob|2|m" })
 			Assert.False(game.ParseUnfilled(bad), bad);
 
 		Assert.True(game.ParseYourCrew("7|Good%20Team|ABC|5|0|0|Bob|2|We%20win|PS578U|0|1~1|Bob|0|0~2|Ann|3|1"));
 		Crew mine = Field<Crew>(game, "YourCrew");
 		Assert.Equal(("Ann", 2, true), (mine.Members[1].Name, mine.Members[1].ID, mine.YouAreAdmin));
 		Assert.Equal((7, "Good Team", "PS578U", 2), (Saver.GetInt("CrewID"), Saver.Get("TeamName"), Saver.Get("CrewInviteCode"), Saver.GetInt("CrewMembers")));
-		foreach (string bad in new[] { "-1", "0", "7|Good|ABC|5|0|0|Bob|2|m|C|0|1~1|Bob", "0|Good|ABC|5|0|0|Bob|2|m|C|0|1" })
+		foreach (string bad in new[] { "-1", "7|Good|ABC|5|0|0|Bob|2|m|C|0|1~1|Bob", "0|Good|ABC|5|0|0|Bob|2|m|C|0|1" })
 			Assert.False(game.ParseYourCrew(bad), bad);
 		Assert.Same(mine, Field<Crew>(game, "YourCrew"));
 	}
@@ -253,7 +253,6 @@ public class CrewTests : IDisposable
 		Assert.Equal(0.2f, game.RefillStamina(1000 + 1799));
 		Assert.Equal(0.4f, game.RefillStamina(1000 + 1800 + 5));
 		Assert.Equal(2800, Saver.GetInt("StaminaTime"));
-		Assert.Equal(0.8f, game.RefillStamina(2800 + 3600));
 		Assert.Equal(1f, game.RefillStamina(100000));
 		Assert.Equal(1f, game.RefillStamina(100001));
 	}

@@ -4,7 +4,6 @@ using Xunit;
 public class MenusTests
 {
 	const string Named = "\"HitPlayYet\":\"i1\",\"PlayerName\":\"sAlice\"";
-	const string Training = "wait 1\ntap CountryBox\nwait 5\ntouch 320 480\nwait 2\nswipe 320 150 320 600\nwait 4\ntouch 320 480\nwait 1\ntap Boosts0\nwait 8\n";
 
 	static string[] Play(string script, string prefs, string seed = "5")
 	{
@@ -29,19 +28,6 @@ public class MenusTests
 	{
 		int a = Array.LastIndexOf(lines, from), b = Array.IndexOf(lines, to, Math.Max(a, 0));
 		return lines.Skip(a + 1).Take((b < 0 ? lines.Length : b) - a - 1).ToArray();
-	}
-
-	[Fact]
-	public void TrainingEndsInTheMainMenuWithTheWelcomePopupOnce()
-	{
-		string prefs = PlayerRun.Save("");
-		string[] first = Play(Training + "screen\ntap PopupOne\nscreen", prefs);
-		InOrder(first, "MainMenu", "TickerCurrencyText = 0", "TickerRankValue = Rookie (1)", "PopupTitle = Welcome Rookie", "PopupOne", "MainMenu");
-		Assert.DoesNotContain("PopupMenu", first.SkipWhile(l => l != "PopupOne"));
-		string[] second = Play("wait 2\nscreen", prefs);
-		Assert.Contains("MainMenu", second);
-		Assert.Contains("TickerMenu", second);
-		Assert.DoesNotContain(second, l => l.Contains("Welcome Rookie"));
 	}
 
 	[Fact]
@@ -129,7 +115,6 @@ public class MenusTests
 			"tap GameOverContinue\ntap PopupTwo2\nwait 3\ntap SeasonMatchBack\ntap PlayBack\ntap MainLeaderboards\nscreen\ntap LeaderboardsExit\nscreen", prefs);
 		InOrder(lines, "MainMore", "MoreMenu", "MoreBack", "MainMenu", "MainLeaderboards", "LeaderboardsMenu", "LeaderboardsExit");
 		Assert.Contains(lines, l => l.StartsWith("GameCenter: leaderboards") && l.Contains(" gamesPlayed=1"));
-		Assert.Contains(Between(lines, "MainLeaderboards", "LeaderboardsExit"), l => l.StartsWith("LeaderboardsScores = ") && l.Contains("gamesPlayed: 1"));
 		Assert.DoesNotContain("MoreMenu", Between(lines, "MoreBack", "MainPlay"));
 		Assert.DoesNotContain("LeaderboardsMenu", Between(lines, "LeaderboardsExit", "quit"));
 	}

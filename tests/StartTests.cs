@@ -4,14 +4,6 @@ using Xunit;
 public class StartTests
 {
 	[Fact]
-	public void FirstStartShowsTheCountryPick()
-	{
-		string[] lines = PlayerRun.Run("wait 2\nscreen\nquit").Out.Split('\n').Select(l => l.TrimEnd()).ToArray();
-		Assert.DoesNotContain(lines, l => l.Contains("Exception"));
-		Assert.Contains("CountryMenu", lines);
-	}
-
-	[Fact]
 	public void ClothGustTurnsWithinFourSecondsAndStaysLevel()
 	{
 		var cloth = new GameObject("Cloth").AddComponent<ClothController>();

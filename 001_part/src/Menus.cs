@@ -5,9 +5,8 @@ using UnityEngine;
 
 [Serializable]
 public class MenuColor {
-	public string Name;
 	public Color Col;
-	public MenuColor(string name, Color col) { Name = name; Col = col; }
+	public MenuColor(Color col) { Col = col; }
 }
 
 public partial class Menus : MonoBehaviour {
@@ -44,23 +43,20 @@ public partial class Menus : MonoBehaviour {
 	public GUIText LoadingText;
 	public GUITexture LoadingCover;
 	public GUIText LoadingMatchText;
-	public GUIText LeaderboardsScores;
 
+	// The code reads 0 (normal), 10 (dim), 12 (victory), 13 (defeat) and 18 (warning); the others are plain white.
 	public MenuColor[] Colors = {
-		new MenuColor("Normal", Color.white), new MenuColor("1", Color.white), new MenuColor("2", Color.white),
-		new MenuColor("3", Color.white), new MenuColor("4", Color.white), new MenuColor("5", Color.white),
-		new MenuColor("6", Color.white), new MenuColor("7", Color.white), new MenuColor("8", Color.white),
-		new MenuColor("9", Color.white), new MenuColor("Dim", new Color(0.5f, 0.5f, 0.5f, 0.5f)), new MenuColor("11", Color.white),
-		new MenuColor("Victory", new Color(0.4f, 1f, 0.4f, 1f)), new MenuColor("Defeat", new Color(1f, 0.3f, 0.3f, 1f)),
-		new MenuColor("14", Color.white), new MenuColor("15", Color.white), new MenuColor("16", Color.white),
-		new MenuColor("17", Color.white), new MenuColor("Warning", new Color(1f, 0.2f, 0.1f, 1f))
+		new MenuColor(Color.white), new MenuColor(Color.white), new MenuColor(Color.white), new MenuColor(Color.white),
+		new MenuColor(Color.white), new MenuColor(Color.white), new MenuColor(Color.white), new MenuColor(Color.white),
+		new MenuColor(Color.white), new MenuColor(Color.white), new MenuColor(new Color(0.5f, 0.5f, 0.5f, 0.5f)), new MenuColor(Color.white),
+		new MenuColor(new Color(0.4f, 1f, 0.4f, 1f)), new MenuColor(new Color(1f, 0.3f, 0.3f, 1f)), new MenuColor(Color.white),
+		new MenuColor(Color.white), new MenuColor(Color.white), new MenuColor(Color.white), new MenuColor(new Color(1f, 0.2f, 0.1f, 1f))
 	};
 	public string KeyboardName = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789 .-_!?'";
 	public string KeyboardLetNum = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
 	public float TimeBetweenPrizes = 86400;
 
 	string Pressed = string.Empty;
-	Dictionary<string, GameObject> Found = new Dictionary<string, GameObject>();
 	int FadeNumber;
 	Game game;
 
@@ -122,13 +118,8 @@ public partial class Menus : MonoBehaviour {
 	}
 
 	public GameObject Get(string name) {
-		GameObject found;
-		if (Found.TryGetValue(name, out found) && found != null && found.name == name) return found;
 		foreach (GameObject candidate in Resources.FindObjectsOfTypeAll(typeof(GameObject))) {
-			if (candidate.name == name) {
-				Found[name] = candidate;
-				return candidate;
-			}
+			if (candidate.name == name) return candidate;
 		}
 		return null;
 	}
@@ -387,9 +378,6 @@ public partial class Menus : MonoBehaviour {
 
 	public void ShowLeaderboards() {
 		GameCenter.ShowLeaderboards();
-		string scores = string.Empty;
-		foreach (KeyValuePair<string, long> score in GameCenter.Scores) scores += score.Key + ": " + score.Value + "\n";
-		LeaderboardsScores.text = scores.TrimEnd('\n');
 		Sho("Leaderboards");
 	}
 

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public float volume = 1f;
-		public bool loop;
 		public void Play() { }
 		public void Stop() { }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }

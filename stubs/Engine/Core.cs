@@ -11,21 +11,8 @@ namespace UnityEngine
 	public class Object
 	{
 		string _name;
-		internal bool destroyed;
 		public virtual string name { get => _name; set => _name = value; }
-		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
-		public static bool operator ==(Object a, Object b)
-		{
-			bool an = !a, bn = !b;
-			return an || bn ? an && bn : ReferenceEquals(a, b);
-		}
-		public static bool operator !=(Object a, Object b) => !(a == b);
-		public override bool Equals(object o) => o is Object u ? this == u : o == null && !this;
-		public override int GetHashCode() => base.GetHashCode();
-		public override string ToString() => name + " (" + GetType().FullName + ")";
-
-		public static void Destroy(Object o) { if (o) o.DestroyNow(); }
-		internal virtual void DestroyNow() => destroyed = true;
+		public static implicit operator bool(Object o) => !ReferenceEquals(o, null);
 
 		public static Object[] FindObjectsOfType(Type type) => FindAll(type, false);
 		public static T[] FindObjectsOfType<T>() where T : Object => FindAll(typeof(T), false).Cast<T>().ToArray();
@@ -36,21 +23,17 @@ namespace UnityEngine
 			{
 				if (!includeInactive && !g.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(g)) all.Add(g);
-				all.AddRange(g.components.Where(c => !c.destroyed && type.IsInstanceOfType(c)));
+				all.AddRange(g.components.Where(type.IsInstanceOfType));
 			}
 			return all.ToArray();
 		}
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public sealed class GameObject : Object
 	{
 		internal List<Component> components = new List<Component>();
 		bool _active = true;
-		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -60,7 +43,7 @@ namespace UnityEngine
 
 		public Transform transform => (Transform)components[0];
 		public bool activeSelf => _active;
-		public bool activeInHierarchy => _active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		public bool activeInHierarchy => _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public void SetActive(bool value)
 		{
@@ -76,16 +59,6 @@ namespace UnityEngine
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
-			if (c is RectTransform rt && components.Count > 0)
-			{
-				Transform old = transform;
-				rt.localPosition = old.localPosition; rt.localRotation = old.localRotation; rt.localScale = old.localScale;
-				rt.SetParent(old.parent, false);
-				foreach (Transform ch in old.children.ToList()) ch.SetParent(rt, false);
-				old.SetParent(null, false);
-				components[0] = rt;
-				return rt;
-			}
 			components.Add(c);
 			if (c is MonoBehaviour mb)
 			{
@@ -95,8 +68,8 @@ namespace UnityEngine
 			return c;
 		}
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-		public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
+		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
+		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public Collider collider => GetComponent<Collider>();
@@ -105,29 +78,17 @@ namespace UnityEngine
 		public GUIText guiText => GetComponent<GUIText>();
 		public Camera camera => GetComponent<Camera>();
 
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void SendMessage(string methodName, object value = null)
 		{
 			bool received = false;
 			foreach (var mb in components.OfType<MonoBehaviour>().ToList())
 			{
-				MethodInfo m = mb.destroyed ? null : Engine.FindMethod(mb.GetType(), methodName, value);
+				MethodInfo m = Engine.FindMethod(mb.GetType(), methodName, value);
 				if (m == null) continue;
 				received = true;
 				if (Engine.Invoke(mb, m, value) is IEnumerator e) mb.StartCoroutine(e);
 			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		internal override void DestroyNow()
-		{
-			if (destroyed) return;
-			destroyed = true;
-			foreach (Transform c in transform.children.ToList()) c.gameObject.DestroyNow();
-			foreach (var c in components) c.destroyed = true;
-			transform.parent = null;
-			Engine.objects.Remove(this);
-			Engine.StopInactiveCoroutines();
+			if (!received) Debug.Log("SendMessage " + methodName + " has no receiver!");
 		}
 	}
 
@@ -137,23 +98,10 @@ namespace UnityEngine
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-		public Rigidbody rigidbody => gameObject.rigidbody;
-		public Collider collider => gameObject.collider;
 		public Renderer renderer => gameObject.renderer;
-		public GUITexture guiTexture => gameObject.guiTexture;
 		public GUIText guiText => gameObject.guiText;
 		public Camera camera => gameObject.camera;
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-			gameObject.SendMessage(methodName, value, options);
-		internal override void DestroyNow()
-		{
-			if (this is Transform) { gameObject.DestroyNow(); return; }
-			destroyed = true;
-			gameObject.components.Remove(this);
-			Engine.StopInactiveCoroutines();
-		}
+		public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
 	}
 
 	public class Behaviour : Component
@@ -164,31 +112,26 @@ namespace UnityEngine
 	public class Transform : Component
 	{
 		Transform _parent;
-		internal List<Transform> children = new List<Transform>();
 		public Vector3 localPosition = Vector3.zero;
-		public Quaternion localRotation = Quaternion.identity;
-		public Vector3 localScale = Vector3.one;
+		Quaternion localRotation = Quaternion.identity;
 
-		public Transform parent { get => _parent; set => SetParent(value); }
-		public void SetParent(Transform p, bool worldPositionStays = true)
+		// Setting the parent keeps the world position and rotation.
+		public Transform parent
 		{
-			Vector3 pos = position; Quaternion rot = rotation;
-			_parent?.children.Remove(this);
-			_parent = p;
-			p?.children.Add(this);
-			if (worldPositionStays) { position = pos; rotation = rot; }
-		}
-
-		Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
-		public Vector3 position
-		{
-			get => _parent == null ? localPosition : _parent.position + _parent.rotation * Vector3.Scale(_parent.lossyScale, localPosition);
+			get => _parent;
 			set
 			{
-				if (_parent == null) { localPosition = value; return; }
-				Vector3 l = Quaternion.Inverse(_parent.rotation) * (value - _parent.position), s = _parent.lossyScale;
-				localPosition = new Vector3(s.x != 0 ? l.x / s.x : 0, s.y != 0 ? l.y / s.y : 0, s.z != 0 ? l.z / s.z : 0);
+				Vector3 pos = position; Quaternion rot = rotation;
+				_parent = value;
+				position = pos;
+				rotation = rot;
 			}
+		}
+
+		public Vector3 position
+		{
+			get => _parent == null ? localPosition : _parent.position + _parent.rotation * localPosition;
+			set => localPosition = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * (value - _parent.position);
 		}
 		public Quaternion rotation
 		{
@@ -211,7 +154,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
 			MethodInfo m = Engine.FindMethod(GetType(), methodName, value);
-			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+			if (m == null) { Debug.Log("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			if (!gameObject.activeInHierarchy) return Engine.Start(this, null, methodName);
 			return Engine.Invoke(this, m, value) is IEnumerator e ? Engine.Start(this, e, methodName) : null;
 		}

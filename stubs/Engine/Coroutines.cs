@@ -8,15 +8,13 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
@@ -55,18 +53,17 @@ namespace UnityEngine
 			Physics.Step(Time.deltaTime);
 			foreach (var mb in behaviours.ToList())
 				if (Live(mb) && mb.started) Call(mb, "LateUpdate");
-			behaviours.RemoveAll(mb => mb.destroyed);
 		}
 
 		internal static void Awake(MonoBehaviour mb) { mb.awoken = true; Call(mb, "Awake"); }
 
-		static bool Live(MonoBehaviour mb) => !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy;
+		static bool Live(MonoBehaviour mb) => mb.enabled && mb.gameObject.activeInHierarchy;
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
 			if (!owner.gameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				Debug.Log("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
 			var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
@@ -99,7 +96,7 @@ namespace UnityEngine
 
 		internal static void StopInactiveCoroutines()
 		{
-			foreach (var c in coroutines) if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) c.done = true;
+			foreach (var c in coroutines) if (!c.owner.gameObject.activeInHierarchy) c.done = true;
 		}
 
 		static Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();

@@ -1,5 +1,5 @@
 // Stand-in for the Game Center plug-in, not the real thing: signed in as the local player, never finds a live
-// opponent; what is sent is printed and kept in memory.
+// opponent; messages and achievements are printed only, scores are printed and kept in memory for the leaderboards.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public static class GameCenter
 	{
-		public static Dictionary<string, long> Scores = new Dictionary<string, long>();
+		static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
 		public static bool Authenticated => true;
 		public static void ReportScore(string board, long value)
 		{

@@ -17,11 +17,7 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider { }
 
-	public struct RaycastHit
-	{
-		public Vector3 point, normal;
-		public float distance;
-	}
+	public struct RaycastHit { }
 
 	public static class Physics
 	{

@@ -10,18 +10,11 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static double t, real;
+		static double t;
 		public static float time => (float)t;
 		public static float timeSinceLevelLoad => (float)t;
-		public static float realtimeSinceStartup => (float)real;
-		public static float deltaTime { get; private set; }
-		public static float timeScale = 1f;
-		internal static void Advance()
-		{
-			deltaTime = timeScale / 60f;
-			t += timeScale / 60.0;
-			real += 1.0 / 60.0;
-		}
+		public static float deltaTime => 1f / 60;
+		internal static void Advance() => t += 1.0 / 60.0;
 	}
 
 	public static class Screen
@@ -30,14 +23,12 @@ namespace UnityEngine
 		public static int height => 960;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId, tapCount;
-		public Vector2 position, deltaPosition;
+		public Vector2 position;
 		public TouchPhase phase;
-		public float deltaTime;
 	}
 
 	public static class Input
@@ -50,16 +41,12 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) => current[index];
 	}
 
-	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
-
 	public class TouchScreenKeyboard
 	{
 		public string text = "";
 		public bool done, active = true;
 		public static TouchScreenKeyboard Last;
-		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true,
-			bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
-			=> Last = new TouchScreenKeyboard { text = text ?? "" };
+		public static TouchScreenKeyboard Open(string text) => Last = new TouchScreenKeyboard { text = text ?? "" };
 	}
 
 	public enum SystemLanguage { English = 10, Spanish = 34 }
@@ -102,6 +89,5 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild => false;
 		public static void Log(object message) => Engine.Output(message?.ToString() ?? "Null");
-		public static void LogError(object message) => Log(message);
 	}
 }

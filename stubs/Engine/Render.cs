@@ -1,7 +1,6 @@
 // Stand-in for the engine's rendering and GUI types (UnityEngine, UnityEngine.UI), not the real engine.
 // Nothing is drawn: colors, textures and texts are only stored. GUITexture rects follow Unity's GUIElement layout.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -26,7 +25,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material material = new Material();
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -38,10 +36,8 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, orthographicSize = 5f;
-		public bool orthographic;
-		public static Camera main => Object.FindObjectsOfType<Camera>().OrderBy(c => c.gameObject.tag == "MainCamera" ? 0 : 1).FirstOrDefault();
-		float HalfHeight(float z) => orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f) * z;
+		public float fieldOfView = 60f;
+		float HalfHeight(float z) => (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f) * z;
 		static float Aspect => (float)Screen.width / Screen.height;
 
 		public Vector3 WorldToScreenPoint(Vector3 p)
@@ -88,7 +84,6 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 
 	public class RectTransform : Transform { }
@@ -97,7 +92,6 @@ namespace UnityEngine
 	{
 		public Color startColor = Color.white;
 		public void Play() { }
-		public void Stop() { }
 		public void Clear() { }
 	}
 
@@ -119,15 +113,10 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-	public class Graphic : MonoBehaviour
-	{
-		public Color color = Color.white;
-	}
-
-	public class Text : Graphic
+	public class Text : Behaviour
 	{
 		public string text = "";
 	}
 
-	public class Image : Graphic { }
+	public class Image : Behaviour { }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the store (billing) plug-in, not the real thing: lists products with a price; every purchase
-// answers "not paid" and a restore finds nothing paid.
+// Stand-in for the store (billing) plug-in, not the real thing: every product's price is the one fixed string
+// "$0.99"; every purchase answers "not paid" and a restore finds nothing paid.
 using System;
 
 namespace UnityEngine
