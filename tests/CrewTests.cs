@@ -38,8 +38,8 @@ public class CrewTests : IDisposable
 		return PlayerRun.Save("\"HitPlayYet\":\"i1\",\"PlayerName\":\"s" + name + "\",\"SeenOnlineMenu\":\"i1\"" + extra);
 	}
 
-	string[] Run(string device, string script, string prefs = null, bool online = true) =>
-		PlayerRun.Run("wait 1\n" + script + "\nquit", prefs ?? Prefs(), device, "1", online ? url : null).Out.Split('\n').Select(s => s.TrimEnd()).ToArray();
+	string[] Run(string device, string script, string prefs = null, bool online = true, string culture = null) =>
+		PlayerRun.Run("wait 1\n" + script + "\nquit", prefs ?? Prefs(), device, "1", online ? url : null, culture: culture).Out.Split('\n').Select(s => s.TrimEnd()).ToArray();
 
 	[Fact]
 	public void WithoutACrewTheProfileShowsTheJoinListAndTheCreateTab()
@@ -102,7 +102,11 @@ public class CrewTests : IDisposable
 		string id = Create("d1", "Good Team", "ABC")[0];
 		Join("d2", id);
 		Join("d3", id);
-		string[] o = Run("d1", "tap MainProfile\nwait 1\ntap MyCrewKickButton\ntap CrewKickButtons1\nwait 1\nscreen");
+		// Kicking your own name is refused with an error, and no loading screen is left behind.
+		string[] o = Run("d1", "tap MainProfile\nwait 1\ntap MyCrewKickButton\ntap CrewKickButtons0\nwait 1\nscreen\ntap PopupOne\n"
+			+ "tap MyCrewKickButton\ntap CrewKickButtons1\nwait 1\nscreen");
+		Assert.Contains("PopupTitle = Error", o);
+		Assert.DoesNotContain("LoadingMenu", o);
 		Assert.Contains("MyCrewMembersNames1 = d3", o);
 		Assert.Equal("-1", Post("CrewCheck.php", "DeviceID=d2"));
 		o = Run("d3", "tap MainProfile\nwait 1\ntap MyCrewLeaveButton\ntap PopupTwo1\nwait 1\nscreen");
@@ -142,17 +146,21 @@ public class CrewTests : IDisposable
 	[Fact]
 	public void AnOnlineMatchPlaysARecordedPlayerAndReportsYourPlays()
 	{
-		// The recorded player's shots go far wide, so you win and your crew advances.
+		// The recorded player's shots go far wide, so you win and your crew advances. The device writes decimal commas:
+		// the plays are read and recorded with dots all the same.
 		Post("SimReport.php", "DeviceID=rec&PlayerName=Rita&Country=3&Level=2&CrewName=%2520&CrewTag=%2520&Plays=1.5,40,,2.0,-40");
 		Create("d1", "Good Team", "ABC");
 		string shots = string.Concat(Enumerable.Repeat("swipe 320 200 320 600\nwait 3\n", 12));
 		string[] o = Run("d1", "tap MainProfile\nwait 1\ntap CrewInBack\ntap MainPlay\ntap PlayOnline\nwait 1\ntap OnlinePlay\nwait 1\nscreen\n"
-			+ "wait 3\nscreen\ntap PopupOne\ntouch 320 400\nwait 30\n" + shots + "wait 30\nscreen\ntap GameOverQuit\ntap VideoGoldButtonNo\nwait 1");
+			+ "wait 3\nscreen\ntap PopupOne\ntouch 320 400\nwait 30\n" + shots + "wait 30\nscreen\ntap GameOverQuit\ntap VideoGoldButtonNo\nwait 1",
+			culture: "fr_FR.UTF-8");
 		Assert.Contains("VersusNameOpp = Rita", o);
 		Assert.Contains("ChooseShotsMenu", o);
 		Assert.Contains("GameOverHeaderText = VICTORY", o);
 		Assert.DoesNotContain(o, l => l.StartsWith("Exception"));
-		Assert.StartsWith("Bob|", Post("SimFind.php", "DeviceID=rec"));
+		string[] found = Post("SimFind.php", "DeviceID=rec").Split('|');
+		Assert.Equal("Bob", found[0]);
+		Assert.Matches(@"^\d+\.\d\d,-?\d+\.\d{3}(,,\d+\.\d\d,-?\d+\.\d{3})*$", found[5]);
 		Assert.Equal("1", Post("CrewCheck.php", "DeviceID=d1").Split('|')[4]);
 	}
 

@@ -7,7 +7,7 @@ using System.Text.Json;
 public static class PlayerRun
 {
 	public static (string Out, string Prefs) Run(string script, string prefs = null, string deviceId = null,
-		string seed = null, string server = null, int timeoutSeconds = 120)
+		string seed = null, string server = null, int timeoutSeconds = 120, string culture = null)
 	{
 		prefs ??= Save();
 		var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
@@ -18,6 +18,7 @@ public static class PlayerRun
 		Set(psi, "DEVICE_ID", deviceId);
 		Set(psi, "RANDOM_SEED", seed);
 		Set(psi, "GAME_SERVER", server);
+		Set(psi, "LC_ALL", culture);
 		using var p = Process.Start(psi);
 		var output = p.StandardOutput.ReadToEndAsync();
 		var errors = p.StandardError.ReadToEndAsync();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 public partial class Game : MonoBehaviour
@@ -53,16 +54,16 @@ public partial class Game : MonoBehaviour
 		float range = 1 + Mathf.Clamp(distance, 0, 27) / 27 * 0.5f;
 		kick.y /= -0.24f * range * range + 1.9f * range - 0.66f;
 		float forward = kick.y;
-		kick = new Vector2(Mathf.Sin(heading) * kick.y + Mathf.Cos(heading) * kick.x, Mathf.Sin(heading) * kick.x + Mathf.Cos(heading) * kick.y);
+		kick = new Vector2(Mathf.Sin(heading) * kick.y + Mathf.Cos(heading) * kick.x, -Mathf.Sin(heading) * kick.x + Mathf.Cos(heading) * kick.y);
 		Ball.collider.enabled = true;
 		Ball.rigidbody.velocity = new Vector3(kick.x, 12 * range, kick.y);
 		Ball.rigidbody.angularVelocity = Ball.transform.TransformDirection(new Vector3(0, 0, -forward) * 2);
 		StartCoroutine("DetectResult");
 
-		Menus.GameCenterSend("Camera", "ReceiveKickOpp", side.ToString("F3"), true);
+		Menus.GameCenterSend("Camera", "ReceiveKickOpp", side.ToString("F3", CultureInfo.InvariantCulture), true);
 		if (Menus.MatchAction != string.Empty)
 			Menus.AppendMatchAction(",,");
-		Menus.AppendMatchAction((Time.time - LastFire).ToString("F2") + "," + side.ToString("F3"));
+		Menus.AppendMatchAction((Time.time - LastFire).ToString("F2", CultureInfo.InvariantCulture) + "," + side.ToString("F3", CultureInfo.InvariantCulture));
 		LastFire = Time.time;
 	}
 
@@ -104,7 +105,7 @@ public partial class Game : MonoBehaviour
 	public virtual void SimKickOpp()
 	{
 		float error = UnityEngine.Random.Range(-1f, 1f) * (1.5f - OppDifficulty);
-		StartCoroutine(ReceiveKickOpp(error.ToString("F3")));
+		StartCoroutine(ReceiveKickOpp(error.ToString("F3", CultureInfo.InvariantCulture)));
 	}
 
 	public virtual void ReceiveBoostOpp(string boost)
@@ -139,7 +140,7 @@ public partial class Game : MonoBehaviour
 	public virtual void ReceiveChoosePosition(string position)
 	{
 		string[] xy = position.Split(',');
-		ReceivedPosition = new Vector2(float.Parse(xy[0]), float.Parse(xy[1]));
+		ReceivedPosition = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
 	}
 
 	public virtual void ConfirmGameOver(string confirmed)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using Boo.Lang;
 using UnityScript.Lang;
@@ -51,7 +52,7 @@ public partial class Game : MonoBehaviour
 				kl = new Vector2(0f, 0f);
 				// The sideways component is parsed from kr, so kr must hold a float string or
 				// float.Parse throws and the shot never launches.
-				kl.x = float.Parse(kr);
+				kl.x = float.Parse(kr, CultureInfo.InvariantCulture);
 				// While opponent boost 0 is active the sideways offset is removed, so the shot
 				// flies straight at the target.
 				if (ks.BoostActiveOpp[0])
@@ -73,7 +74,7 @@ public partial class Game : MonoBehaviour
 				// Forward speed is kept before rotation so the backspin below uses the unrotated
 				// value.
 				kq = kl.y;
-				kl = new Vector2(Mathf.Sin(kk) * kl.y + Mathf.Cos(kk) * kl.x, Mathf.Sin(kk) * kl.x + Mathf.Cos(kk) * kl.y);
+				kl = new Vector2(Mathf.Sin(kk) * kl.y + Mathf.Cos(kk) * kl.x, -Mathf.Sin(kk) * kl.x + Mathf.Cos(kk) * kl.y);
 				ks.BallOpp.collider.enabled = true;
 				ks.BallOpp.rigidbody.velocity = new Vector3(kl.x, 12f * ko , kl.y);
 				// Spin is about the ball's local z axis, opposite in sign to forward speed and
@@ -346,10 +347,10 @@ public partial class Game : MonoBehaviour
 						// Elapsed time since the last action is logged with two decimals, or one
 						// when the second decimal is zero, and a leading "0" is dropped: 0.50 s
 						// becomes ".5".
-						elapsedText = (Time.time - self.LastFire).ToString("F2");
+						elapsedText = (Time.time - self.LastFire).ToString("F2", CultureInfo.InvariantCulture);
 						if (Mathf.Round((Time.time - self.LastFire) * 10f) / 10f == Mathf.Round((Time.time - self.LastFire) * 100f) / 100f)
 						{
-							elapsedText = (Time.time - self.LastFire).ToString("F1");
+							elapsedText = (Time.time - self.LastFire).ToString("F1", CultureInfo.InvariantCulture);
 						}
 						if (elapsedText.Substring(0, 1) == "0")
 						{
@@ -529,13 +530,11 @@ public partial class Game : MonoBehaviour
 				}
 				else
 				{
-					// Misses is increased twice on each miss.
 					self.Misses = self.Misses + 1;
 					if (!self.HoldAction)
 					{
 						self.KickSource.PlayOneShot(self.CrowdBoo, 0.8f);
 					}
-					self.Misses = self.Misses + 1;
 					// Losing fire allows boost 1 (reignite) on the next shot.
 					if (self.YourFire.active)
 					{

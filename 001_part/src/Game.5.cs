@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -420,7 +421,7 @@ public partial class Game : MonoBehaviour
 										// Online opponents receive each pick. In sim mode nothing
 										// is sent.
 										if (!Menus.IsSim)
-											Menus.GameCenterSend ("Camera", "ReceiveChoosePosition", WorldPositions [i].x + "," + WorldPositions [i].y, true);
+											Menus.GameCenterSend ("Camera", "ReceiveChoosePosition", WorldPositions [i].x.ToString (CultureInfo.InvariantCulture) + "," + WorldPositions [i].y.ToString (CultureInfo.InvariantCulture), true);
 					
 										SpotDots [i].texture = (Texture)Resources.Load ("SpotDot" + (Settings.Suffix));
 										

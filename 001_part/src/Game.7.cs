@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Xml.Serialization;
 using System.Security.Cryptography;
 using System.Collections.Generic;
@@ -418,7 +419,7 @@ public partial class Game : MonoBehaviour
 		for (int o = 0; o < oppPlays.Length; o++)
 		{
 			string[] oppPlay = oppPlays[o].ToString().Split(","[0]);
-			yield return new WaitForSeconds(float.Parse(oppPlay[0]));
+			yield return new WaitForSeconds(float.Parse(oppPlay[0], CultureInfo.InvariantCulture));
 			if (oppPlay[1] == "Boost")
 			{
 				ReceiveBoostOpp(oppPlay[2]);
@@ -435,7 +436,7 @@ public partial class Game : MonoBehaviour
 			for (int r = 1; r < oppPlays.Length; r++)
 			{
 				string[] oppPlayR = oppPlays[r].ToString().Split(","[0]);
-				yield return new WaitForSeconds(float.Parse(oppPlayR[0]));
+				yield return new WaitForSeconds(float.Parse(oppPlayR[0], CultureInfo.InvariantCulture));
 				if (oppPlayR[1] == "Boost")
 				{
 					ReceiveBoostOpp(oppPlayR[2]);

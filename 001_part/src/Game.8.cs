@@ -298,6 +298,7 @@ public partial class Game : MonoBehaviour {
 					return Yield(2, www);
 				case 2:
 					if (string.IsNullOrEmpty(www.error)) if (www.text == "-1") Menu.Popup(Loc.L("Error"), "You are not the admin of this team."); else if (www.text == "-2") Menu.Popup(Loc.L("Error"), "Could not find player with that name in your team."); else if (game.ParseYourCrew(www.text)) game.InCrew(); else game.CrewFormatError("6"); else game.CrewConnectionError();
+					Menu.Hid("Loading");
 					game.HideKick();
 					YieldDefault(1);
 					return false;
@@ -372,7 +373,7 @@ public partial class Game : MonoBehaviour {
 								Saver.Save();
 							} else {
 								game.OnlineBreak.gameObject.SetActive(true);
-								if (game.ParseUnfilled(parts[0])) {
+								if (game.ParseUnfilled(parts[1]) && game.ParsedUnfilledCrew.Count >= 2) {
 									game.ParseUnfilled(parts[1]);
 									for (i = 0; i < game.ParsedUnfilledCrew.Count; i++) if (i == 0) crews.Add(game.ParsedUnfilledCrew[1]); else if (i == 1) crews.Add(game.ParsedUnfilledCrew[0]); else crews.Add(game.ParsedUnfilledCrew[i]);
 								} else {
